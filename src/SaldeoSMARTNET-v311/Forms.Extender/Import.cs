@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Xml.Serialization;
+using System.Windows.Forms;
+using System.Diagnostics;
+using Soneta.Business;
+using Soneta.Business.App;
+using Soneta.Business.UI;
+using Soneta.Types;
+using Soneta.Core;
+using Soneta.Handel;
+using TeldaRia.Classes;
+
+
+namespace TeldaRia.Forms.Extender
+{
+    public class Import : DravevanSaldeoContext
+    {
+        private TeldaRia.Classes.Obsluga eksport;
+
+        public Import(Context cont) : base(cont) { }
+
+        public MessageBoxInformation StartImport(Context context, Session session, TypImportu typImp, DokParam dpar)
+        {
+            Trace.Write("SHOWOUTPUT", "Saldeo");
+            try
+            {
+                eksport = new Obsluga(dpar.Oczekiwanie, session, base.Context);
+                DravevanSaldeoContext.Empty(eksport.Path);
+                string wynik = "";
+                int il = 0;
+                int ilSaldeoWypeln = 0;
+                int ilPlywajaceWLista = 0;
+                int il_epl = 0;
+                int ilFakturyDoStorno = 0;
+                int ilStornoSaldeo = 0;
+                int ilDokWinZakoDek = 0;
+                string wynikDok = "";
+                string wynikWyc = "";
+
+                //import dokumentów
+                if (typImp == TypImportu.dokumenty || typImp == TypImportu.wszystko)
+                {
+                    wynikDok = eksport.ImportDokumentow(session, ref il, ref ilSaldeoWypeln, ref ilFakturyDoStorno, ref ilStornoSaldeo, dpar, "2.3", ref ilDokWinZakoDek, TypImportu.dokumenty, ref il_epl, ref ilPlywajaceWLista);
+                    wynik += wynikDok + "\n";
+                }
+
+                //import faktur sprzedaży
+                if (typImp == TypImportu.faktury || typImp == TypImportu.wszystko)
+                {
+                    wynikDok = eksport.ImportDokumentow(session, ref il, ref ilSaldeoWypeln, ref ilFakturyDoStorno, ref ilStornoSaldeo, dpar, "2.10", ref ilDokWinZakoDek, TypImportu.faktury, ref il_epl, ref ilPlywajaceWLista);
+                    wynik += wynikDok + "\n";
+                }
+
+                // import wyciągów
+                if (typImp == TypImportu.wyciagi || typImp == TypImportu.wszystko)
+                {
+                    wynikWyc = eksport.ImportWyciagow(session, dpar, "1.11");
+                    wynik += wynikWyc + "\n";
+                }
+
+                // zwraca komunikat
+                if (wynikDok.Equals("Operacja przerwana"))
+                {
+                    return Obsluga.Msg("Import", "Operacja przerwana", MessageBoxInformationType.Information);
+                }
+                else if (eksport.Wynik != null)
+                {
+                    if (eksport.Wynik.Contains("Company with companyProgramId") && eksport.Wynik.ToLower().Contains("not exist"))
+                    {
+                        throw new Exception("Firmy brak w Saldeo lub nie została zsynchronizowana");
+                    }
+                    else
+                    {
+                        throw new Exception("Wystąpił błąd podczas importu:\n" + eksport.Wynik);
+                    }
+                }
+                else if (eksport.il_nowych_kontrahentow > 0)
+                {
+                    string komunikat = "Import zakończony.\n" + wynik + " \nIlość nowych kontrahentów: " + eksport.il_nowych_kontrahentow.ToString() + ", należy wykonać synchronizacje kontrahentów. \nCzy wykonać synchronizację kontrahentów?";
+                    return new MessageBoxInformation(null)
+                    {
+                        Text = komunikat,
+                        YesHandler = () => eksport.kontrahenci_send_paczkowanie(Session, null, Get<int>(base.Context, "MaxIlKontrWPaczce", 5000)),
+                    };
+                }
+                else
+                {
+                    return Obsluga.Msg("Import", "Import zakończony.\n" + wynik, MessageBoxInformationType.Information);
+                }
+            }
+            catch
+            {
+                throw;
+            }
+        }
+    }
+}

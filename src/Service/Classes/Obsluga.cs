@@ -1,0 +1,464 @@
+using dalreFen;
+using Soneta.Business;
+using Soneta.Business.Db;
+using Soneta.Core;
+using Soneta.CRM;
+using Soneta.Import;
+using Soneta.Ksiega;
+using Soneta.Types;
+using Soneta.Waluty;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Linq;
+
+
+namespace TeldaRia.Classes
+{
+
+    public partial class Obsluga
+    {
+        /** ----------------------------------------------------------------------------
+         * Dodaj wymiary dodatkowe 
+         * @param fEATORES - cechy z api Saldeo
+         * @param obiekt_z_cecha - dokument, kontrahent itp.
+         * 
+         * ------------------------------------------------------------------------------------------
+        */
+
+        internal void Dodaj_cechy(List<FEATURE> fEATURES, Row obiekt_z_cecha)
+        {
+            foreach (FEATURE feature in fEATURES)
+            {
+                string nazwa_cechy = (string.IsNullOrEmpty(feature.NAME_MAPPING)) ? feature.NAME : feature.NAME_MAPPING;
+
+                if (nazwa_cechy.Equals("REGISTRATIONS") && !obiekt_z_cecha.Features.Definitions.Contains(nazwa_cechy))
+                {
+                    nazwa_cechy = feature.NAME; // nie ma napisanej cechy 
+                }
+                string nr_dok = "";
+                if (obiekt_z_cecha is FakturaImportowaEwidencja) nr_dok = ((FakturaImportowaEwidencja)obiekt_z_cecha).NumerDokumentu;
+                if (obiekt_z_cecha is Soneta.EwidencjaVat.HandlowyEwidencja) nr_dok = ((Soneta.EwidencjaVat.HandlowyEwidencja)obiekt_z_cecha).NumerDokumentu;
+                if (obiekt_z_cecha is ElementOpisuEwidencji) nr_dok = ((ElementOpisuEwidencji)obiekt_z_cecha).Ewidencja.NumerDokumentu;
+                bool jest_blad_cechy = false;
+                if (obiekt_z_cecha.Features != null && obiekt_z_cecha.Features.Definitions.Contains(nazwa_cechy)) // istnieje cecha o takiej nazwie
+                {
+                    string wartosc_cechy = (string.IsNullOrEmpty(feature.VALUE_MAPPING)) ? feature.VALUE : feature.VALUE_MAPPING;
+
+                    if (!string.IsNullOrEmpty(wartosc_cechy))
+                    {
+                        if (obiekt_z_cecha.Features.Definitions[nazwa_cechy].ReferenceTable != null) // cecha słownikowa
+                        {
+                            FeatureDefinition f = ((Table)BusinessModule.GetInstance(session).FeatureDefs).Rows.Cast<FeatureDefinition>().Where(df => df.Name == nazwa_cechy).First();
+                            LookupInfo lookup_Info = null;
+                            lookup_Info = (LookupInfo)f.InvokeGetListStatic(obiekt_z_cecha.Session);
+                            if (f.Algorithm == FeatureAlgorithm.Filter && f.ReferenceTableItem.ToString() == "ElemSlownikow" && lookup_Info != null)
+                            {
+                                // jest filter
+                                ElemSlownika elemSlownika = ((View)(lookup_Info.Items.First().DataSource)).Cast<ElemSlownika>().Where(elem => elem.Symbol == wartosc_cechy).FirstOrDefault();
+                                try
+                                {
+                                    FeatureDefinition fd = obiekt_z_cecha.Features.Definitions[nazwa_cechy];
+                                    obiekt_z_cecha.Features[fd] = elemSlownika;
+                                }
+                                catch
+                                {
+                                    jest_blad_cechy = true;
+                                    Trace.WriteLine(string.Format("Dokument {0} -  Wartość cechy słownikowej '{1}' nie została ustawiona." +
+                                                                  "Nie można odnależć cechy. Skontaktuj się z administratorem systemu. Sprawdż poprawność cechy."
+                                                                  , nr_dok, nazwa_cechy), Common.TraceName);
+
+                                }
+                            }
+                            else  // moze byc filter ale nie ma slownika
+                            {
+                                if (lookup_Info != null) //istnieje lookup_Info,filtrz nie zadziałał/nie dotyczy
+                                {
+                                    View a = (View)(lookup_Info.Items.First().DataSource);
+                                    foreach (Soneta.Business.Row item in a)
+                                    {
+                                        if (item.ToString() == wartosc_cechy)
+                                        {
+                                            obiekt_z_cecha.Features[nazwa_cechy] = item;
+                                            break;
+                                        }
+                                    }
+                                }
+                            }
+
+                            if (obiekt_z_cecha.Features[nazwa_cechy] == null)
+                            {
+                                // nie ma w ustawionym filtrze
+                                foreach (Soneta.Business.Row item in ((View)((obiekt_z_cecha.Features.Definitions[nazwa_cechy].ReferenceTable.CreateView()))))
+                                {
+                                    try
+                                    {
+                                        if (((Soneta.Core.IElementSlownika)item).Segment.Equals(wartosc_cechy))
+                                        {
+                                            obiekt_z_cecha.Features[nazwa_cechy] = item; break;
+                                        }
+                                    }
+                                    catch
+                                    {
+                                        if (((object)item).ToString().Equals(wartosc_cechy))
+                                        {
+                                            obiekt_z_cecha.Features[nazwa_cechy] = item; break;
+                                        }
+                                    }
+                                }
+                            }
+                            if ((obiekt_z_cecha.Features[nazwa_cechy] == null || string.IsNullOrEmpty(obiekt_z_cecha.Features[nazwa_cechy].ToString())) && !jest_blad_cechy)
+                            {
+                                Trace.WriteLine(string.Format("Dokument {0} -  Wartość cechy'{1}' nie została ustawiona. Brak wartości '{2}' w słowniku",
+                                    nr_dok, nazwa_cechy, wartosc_cechy), Common.TraceName);
+                            }
+                        }
+                        else
+                        {
+                            // cecha zwykła
+
+                            Type tip = obiekt_z_cecha.Features.Definitions[nazwa_cechy].FeatureType;
+
+                            if (tip.Name.Equals("Date"))
+                            {
+                                DateTime dateTime = new DateTime();
+                                try
+                                {
+                                    dateTime = (DateTime)Data(wartosc_cechy);
+                                }
+                                catch
+                                {
+                                    Trace.WriteLine(string.Format("Dokument {0} - Nie poprawna wartość cechy typu data '{2}'. Wartośc wymiaru '{1}' nie została ustawiona", nr_dok, nazwa_cechy, wartosc_cechy), Common.TraceName);
+                                }
+                                if (dateTime != default)
+                                {
+                                    obiekt_z_cecha.Features[nazwa_cechy] = new Date(dateTime);
+                                }
+                                else
+                                {
+                                    Trace.WriteLine(string.Format("Dokument {0} -  Wartośc wymiaru '{1}' nie została ustawiona", nr_dok, nazwa_cechy), Common.TraceName);
+                                }
+                            }
+                            else if (tip.Name.Equals("Currency"))
+                            {
+                                Trace.WriteLine(string.Format("Dokument {0} wartości cech typu Kwota z walutą nie są uzupełniane.", nr_dok), Common.TraceName);
+                            }
+                            else if (!tip.Name.ToLower().Equals("string"))
+                            {
+                                MethodInfo methodInfo = tip.GetMethod("TryParse", BindingFlags.Static | BindingFlags.Public, null, new Type[] { typeof(string), tip.MakeByRefType() }, null);
+                                object[] parameters = { wartosc_cechy, null };
+                                bool success = (bool)methodInfo.Invoke(null, parameters);
+                                if (success)
+                                {
+                                    object value = parameters[1];
+                                    obiekt_z_cecha.Features[nazwa_cechy] = value;
+                                }
+                                else
+                                {
+                                    Trace.WriteLine(string.Format("Dokument {0} -  Wartośc wymiaru '{1}' nie została ustawiona ", nr_dok, nazwa_cechy), Common.TraceName);
+                                }
+                            }
+                            else
+                            {
+                                obiekt_z_cecha.Features[nazwa_cechy] = wartosc_cechy;
+                            }
+                        }
+                    }
+                }
+                else if (obiekt_z_cecha.GetType().Name == "ElementOpisuEwidencji" || obiekt_z_cecha is ElementOpisuZrodla)
+                {
+                    if (nazwa_cechy == "CentrumKosztow")
+                    {
+                        string wartosc = "";
+
+                        if (string.IsNullOrEmpty(feature.VALUE_MAPPING))
+                        {
+                            wartosc = feature.VALUE;
+                        }
+                        else
+                        {
+                            wartosc = feature.VALUE_MAPPING;
+                        }
+
+                        ((ElemOpisuAnalitycznego)obiekt_z_cecha).CentrumKosztow = CoreModule.GetInstance(session).CentraKosztow.WgNazwy[wartosc];
+                    }
+                    else
+                    {
+                        Trace.WriteLine(string.Format("Dokument {0}: W bazie danych nie ma cechy  o nazwie {1} dla obiektu. ", nr_dok, nazwa_cechy), Common.TraceName);
+                    }
+                }
+                else {
+
+                    Trace.WriteLine(string.Format("Dokument {0}: W bazie danych nie ma cechy  o nazwie {1} dla obiektu. ", nr_dok, nazwa_cechy), Common.TraceName);
+                }
+            }
+        }
+
+
+        /**
+         * ustawia tabele nbp 
+         * 
+         */
+        internal TabelaKursowa UstawTabeleKursowa(Session session)
+        {
+            WalutyModule a = WalutyModule.GetInstance(session);
+            // jezxeli źródło jest wyższe niż 10 wersja uzywa innej metody na odczyt 
+
+            if (UstalWersje(Soneta.Tools.CoreTools.Version) > 10) // po zmianie na większą niż w Enova2018
+            {
+                View view = ((Table)a.TabeleKursowe).CreateView();
+                view.Condition &= new FieldCondition.Equal("Nazwa", "NBP - kurs średni");
+                if (view.Count == 1) return (TabelaKursowa)(view.First());
+                else return null;
+            }
+            return a.TabeleKursowe.NBP;
+
+        }
+
+        private double UstalWersje(string p)
+        {
+            p = p.Replace(",", ".").Replace(".", System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator);
+            double.TryParse(p, out double v);
+            return v;
+        }
+
+
+        /**
+         * Obsługuje opis analityczny dla ewidencji dokumenst
+         * 
+         */
+
+        private void Dodaj_opis_analityczny(Soneta.EwidencjaVat.HandlowyEwidencja ewidencja, KsiegaModule ks, ANALYTICAL_DESC a, decimal kurs, string waluta)
+        {
+            ElementOpisuEwidencji opis_analityczny = null;
+            if (ewidencja is Soneta.EwidencjaVat.ZakupEwidencja)
+            {
+                opis_analityczny = new ElementOpisuEwidencji((Soneta.EwidencjaVat.ZakupEwidencja)ewidencja);
+            }
+            else
+            {
+                opis_analityczny = new ElementOpisuEwidencji((Soneta.EwidencjaVat.SprzedazEwidencja)ewidencja);
+            }
+
+            ((Table)(ks.OpisAnalityczny)).AddRow(opis_analityczny);
+            opis_analityczny.Wymiar = Ustaw_wartosc_pola(128, a.DIMENSION_MAPPING, a.DIMENSION_NAME, Common.TraceName);
+
+            opis_analityczny.Symbol = Ustaw_wartosc_pola(128, a.NETTO_ACCOUNT, a.SYMBOL, ewidencja.Opis);
+            if (!String.IsNullOrEmpty(a.NETTO))
+            {
+                decimal netto = 0;
+                decimal.TryParse(a.NETTO.Replace(".", ","), out netto);
+                opis_analityczny.Kwota = new Currency(netto * kurs, "PLN");
+                opis_analityczny.KwotaDodatkowa = new Currency(netto, waluta);
+            }
+            opis_analityczny.Opis = Ustaw_wartosc_pola(80, a.DESCRIPTION, a.SYMBOL, ewidencja.Opis, "brak opisu");
+            if (a.FEATURES != null && a.FEATURES.Count > 0)
+            {
+                Dodaj_cechy(a.FEATURES, opis_analityczny);
+            }
+        }
+        /* dla zaplat*/
+        private void Dodaj_opis_analityczny(Soneta.Kasa.Zaplata zaplata, KsiegaModule ks, ANALYTICAL_DESC a, decimal kurs, string waluta)
+        {
+            ElementOpisuZrodla opis_analityczny = new ElementOpisuZrodla(zaplata);
+            ((Table)(ks.OpisAnalityczny)).AddRow(opis_analityczny);
+            opis_analityczny.Wymiar = Ustaw_wartosc_pola(128, a.DIMENSION_MAPPING, a.DIMENSION_NAME, "saldeo");
+
+            opis_analityczny.Symbol = Ustaw_wartosc_pola(128, a.NETTO_ACCOUNT, a.SYMBOL, zaplata.Opis);
+            if (!string.IsNullOrEmpty(a.NETTO))
+            {
+                decimal netto = 0;
+                decimal.TryParse(a.NETTO.Replace(".", ","), out netto);
+                if (kurs == 0) kurs = 1;
+                opis_analityczny.Kwota = new Currency(Math.Abs(netto) * kurs, "PLN");
+                opis_analityczny.KwotaDodatkowa = new Currency(netto, waluta);
+            }
+            opis_analityczny.Opis = Ustaw_wartosc_pola(80, a.DESCRIPTION, a.SYMBOL, zaplata.Opis, "brak opisu"); ;
+            if (a.FEATURES != null && a.FEATURES.Count > 0)
+            {
+                Dodaj_cechy(a.FEATURES, opis_analityczny);
+            }
+        }
+
+        internal string Ustaw_wartosc_pola(int dl, params string[] wartosci)
+        {
+            for (int i = 0; i < wartosci.Length; i++)
+            {
+                if (!string.IsNullOrEmpty(wartosci[i]))
+                {
+                    return (wartosci[i].ToString().Length < dl) ? wartosci[i].ToString() : wartosci[i].ToString().Substring(0, dl);
+                }
+            }
+            return "saldeo brak danych";
+        }
+
+        /**
+         * Ustala kontrahenta 
+         * 
+         */
+
+        internal Kontrahent UstalKontrahenta(CONTRACTOR_BASE cONTRACTOR_c, Soneta.CRM.CRMModule crm, ref CONTRACTOR_BASE saldeo_contractor, ref string info)
+        {
+            Soneta.Business.View view;
+            Guid g;
+            if (!string.IsNullOrEmpty(cONTRACTOR_c.CONTRACTOR_PROGRAM_ID))
+            {
+
+                view = ((Table)crm.Kontrahenci).CreateView();
+                try
+                {
+                    g = new Guid(cONTRACTOR_c.CONTRACTOR_PROGRAM_ID); // kontrahent saldeo posiada id programu
+                }
+                catch
+                {
+                    throw new Exception(string.Format("Kontrahent {0} prawdopodobnie zsynchronizowany jest z inną bazą księgową. Proszę skontaktować się z działem obsługi Meltevio  "
+                        , cONTRACTOR_c.FULL_NAME));
+                }
+                view.Condition &= new FieldCondition.Equal("Guid", g);
+                return (Kontrahent)view.GetFirst();
+            }
+            else if (string.IsNullOrEmpty(saldeo_contractor.CONTRACTOR_PROGRAM_ID)) throw new Exception("Bład ustalenie kontahenta. Contractor_Program_id jest pusty. ");
+            string id1 = saldeo_contractor.CONTRACTOR_PROGRAM_ID; // id eksportu
+            Guid g_id_pgrogramu = new Guid(id1);
+
+            view = ((Table)crm.Kontrahenci).CreateView();
+            view.Condition &= new FieldCondition.Equal("Guid", g_id_pgrogramu);
+            if (view.GetFirst() != null) return (Kontrahent)view.GetFirst();
+            return null;
+        }
+
+        /**
+         * Dodaje kontrahenta
+         * 
+         */
+        private Kontrahent Dodaj_kontrahenta(CONTRACTOR_BASE contraktor, Soneta.CRM.CRMModule crm, Soneta.Core.CoreModule core, bool kod_generuje_enova)
+        {
+            Kontrahent k = new Kontrahent();
+            ((Soneta.Business.Table)crm.Kontrahenci).AddRow(k);
+            try
+            {
+                if (!kod_generuje_enova)
+                {
+                    k.Kod = Przypisz_wartosc(contraktor.SHORT_NAME, 20);
+                }
+                k.Features["dravevan_saldeo_kontrahent_id"] = contraktor.CONTRACTOR_ID;
+            }
+            catch (Soneta.Business.DuplicatedRowException)
+            {
+                MessageBox.Show(string.Format("W Enovie jest juz kontrahent o kodzie {0}.\nNie jest on zsynchronizowany z Saldeo. " +
+                    "Proszę wysłać kontrahentów następnie powtórzyć import dokumentów", Przypisz_wartosc(contraktor.SHORT_NAME, 20)), "Uwaga", MessageBoxButtons.YesNo);
+            }
+            k.Nazwa = Przypisz_wartosc(contraktor.FULL_NAME, 240);
+            k.EuVAT = Przypisz_wartosc(contraktor.VAT_NUMBER, 16);
+            k.Adres.Miejscowosc = Przypisz_wartosc(contraktor.CITY, 26);
+            k.Adres.KodKraju = Przypisz_wartosc(contraktor.COUNTRY_ISO3166A2, 2);
+
+            if (k.Adres.KodKraju.Equals("PL"))
+            {
+                k.Adres.KodPocztowyS = contraktor.POSTCODE;
+            }
+            else
+            {
+                k.Adres.ZagranicznyKodPocztowy = contraktor.POSTCODE;
+            }
+
+            k.Adres.Ulica = Przypisz_wartosc(contraktor.STREET, 50);
+
+            if (contraktor.PROGRAM_PARAMETERS != null)
+            {
+                if (contraktor.PROGRAM_PARAMETERS.FINAL != null)
+                {
+                    k.StatusPodmiotu = contraktor.PROGRAM_PARAMETERS.FINAL.ToString().Equals("TRUE") ? StatusPodmiotu.Finalny : StatusPodmiotu.PodmiotGospodarczy;
+                }
+                if (contraktor.PROGRAM_PARAMETERS.AREA != null)
+                {
+                    string s = contraktor.PROGRAM_PARAMETERS.AREA.ToString();
+                    switch (s)
+                    {
+                        case "EU":
+                            k.RodzajPodmiotu = RodzajPodmiotu.Unijny;
+                            k.RodzajPodmiotuZakup = RodzajPodmiotu.Unijny;
+                            break;
+                        case "NON_EU":
+                            k.RodzajPodmiotu = RodzajPodmiotu.Zagraniczny;
+                            k.RodzajPodmiotuZakup = RodzajPodmiotu.Zagraniczny;
+                            break;
+                        case "EU_3":
+                            k.RodzajPodmiotu = RodzajPodmiotu.UnijnyTrójstronny;
+                            k.RodzajPodmiotuZakup = RodzajPodmiotu.UnijnyTrójstronny;
+                            break;
+                        case "NON_EU_TRAVEL":
+                            k.RodzajPodmiotu = RodzajPodmiotu.ZagranicznyBezVAT;
+                            k.RodzajPodmiotuZakup = RodzajPodmiotu.ZagranicznyBezVAT;
+                            break;
+
+                        case "NO_VAT":
+                            k.RodzajPodmiotu = RodzajPodmiotu.KrajowyPodatnikNabywca;
+                            k.RodzajPodmiotuZakup = RodzajPodmiotu.KrajowyPodatnikNabywca;
+                            break;
+                        case "COUNTRY":
+                            k.RodzajPodmiotu = RodzajPodmiotu.Krajowy;
+                            k.RodzajPodmiotuZakup = RodzajPodmiotu.Krajowy;
+                            break;
+                    }
+                }
+            }
+            il_nowych_kontrahentow++;
+            return k;
+        }
+
+        private string Przypisz_wartosc(string wartosc, int max_dl)
+        {
+            if (wartosc != null)
+            {
+                return wartosc.Length > max_dl ? wartosc.Substring(0, max_dl) : wartosc;
+            }
+            return string.Empty;
+        }
+
+        private string Przypisz_wartosc_obetnij_poczatek(string wartosc, int max_dl)
+        {
+            if (wartosc != null)
+            {
+                return wartosc.Length > max_dl ? wartosc.Substring(wartosc.Length - max_dl) : wartosc;
+            }
+            return string.Empty;
+        }
+
+        private void Podziel_vat(Pozycja_VAT pozN, Pozycja_VAT pozO)
+        {
+            Decimal tmp = Decimal.Round(pozN.VAT.Value / 2, 2);
+            Decimal tmp2 = Decimal.Round(pozN.Netto.Value / 2, 2);
+            decimal m, n;
+            if (Decimal.Compare(tmp, pozN.VAT.Value - tmp) > 0)
+            {
+                m = tmp;
+                n = pozN.VAT.Value - tmp;
+            }
+            else
+            {
+                n = tmp;
+                m = pozN.VAT.Value - tmp;
+            }
+            decimal v, z;
+            if (Decimal.Compare(tmp2, pozN.Netto.Value - tmp2) > 0)
+            {
+                v = tmp2;
+                z = pozN.Netto.Value - tmp2;
+            }
+            else
+            {
+                z = tmp2;
+                v = pozN.Netto.Value - tmp2;
+            }
+            pozO.Netto = new Currency(z);
+            pozO.VAT = new Currency(m);
+
+            pozN.Netto = new Currency(v);
+            pozN.VAT = new Currency(n);
+        }
+
+    }
+}

@@ -1,0 +1,45 @@
+using TeldaRia.Classes;
+using Soneta.Business;
+using Soneta.Business.Licence;
+using System;
+
+namespace TeldaRia.Forms.Extender
+{
+    public class ImportWyciagowBezOknaWorker : DravevanSaldeoContext
+    {
+        private readonly Context context;
+
+        public ImportWyciagowBezOknaWorker(Context cx)
+            : base(cx)
+        {
+            this.context = cx;
+        }
+
+
+        [Action("/&SaldeoSMART/&Import/&Import wyciagów",
+       Description = "Import wyciagow z Saldeo", Mode = ActionMode.Immediate, Priority = 2, Icon = ActionIcon.Excel, Target = ActionTarget.ToolbarWithText)]
+        public object Start()
+        {
+            base.Session.Login.CheckAddinLicence(DravevanTools.Producent, DravevanTools.Nazwa, DravevanTools.enovaPublicKey, produkcja:DravevanTools.Produkcja);
+
+            Context.Empty.Clone(base.Session);
+
+            Import mi = new Import(this.context);
+            TeldaRia.Classes.DokParam dokParams = new DokParam(this.context);
+
+            try
+            {
+                return mi.StartImport(this.context, base.Session, TypImportu.wyciagi, dokParams);
+            }
+            catch (Exception ex)
+            {
+                return TeldaRia.Classes.Obsluga.Msg("Błąd", ex.Message, Soneta.Business.UI.MessageBoxInformationType.Error);
+            }
+        }
+
+        public static bool IsVisibleStart(Context context)
+        {
+            return !Get<bool>(context, "OknoParametrow", true);
+        }
+    }
+}
