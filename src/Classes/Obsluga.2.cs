@@ -397,7 +397,7 @@ namespace TeldaRia.Classes {
                lkontr.Add(ck);
            }
            try {
-               Synchronizacja_kontrahentow(lkontr.ConvertAll<dalreFen.CONTRACTOR_BASE>(x => x), false, session);
+               Synchronizacja_kontrahentow(lkontr.ConvertAll<CONTRACTOR_BASE>(x => x), false, session);
                Przetwarzanie_wyciagow(body, ref nowe_raporty, ref przetworzone_wyciagi, ref przetworzone_trans, lkontr);
 
                if (wynik_import == null) {

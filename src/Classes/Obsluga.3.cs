@@ -22,7 +22,7 @@ namespace TeldaRia.Classes
 {
     public partial class Obsluga
     {
-        private string Przetwarzanie_wyciagow(zenmeRex.apiBankStatementListResponse wyciagi, ref int il_nowych_rap, ref int il_uzytych_rap, ref int il_zaimp_tran, List<CONTRACTOR> kontrahenci)
+        private string Przetwarzanie_wyciagow(zenmeRex.apiBankStatementListResponse wyciagi, ref int il_nowych_rap, ref int il_uzytych_rap, ref int il_zaimp_tran, List<dalreFen.CONTRACTOR> kontrahenci)
         {
             List<string> uzyte_wyc = new List<string>();
 
@@ -100,7 +100,7 @@ namespace TeldaRia.Classes
                                 {
                                     Zaplata zaplata;
 
-                                    if (operacja.DEBIT_CREDIT == DEBIT_CREDIT.CREDIT)
+                                    if (operacja.DEBIT_CREDIT == apiBankOperationSide.CREDIT)
                                         zaplata = new WplataRaport(raport);
                                     else
                                         zaplata = new WyplataRaport(raport);

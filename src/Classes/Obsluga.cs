@@ -195,7 +195,7 @@ namespace TeldaRia.Classes
         /// <param name="rodzaj_pliku"> Rodzaj wysyłanego pliku opisany w enum Rodzaj_pliku</param>
         /// <param name="firma_id">Identyfikator firmy w saldeo będący sumą skrótu bazy i NIP-u</param>
         /// <param name="wersja_xml">Wersja xml-a do saldeo</param>
-        internal bool Wyslij(string plik, Common.RodzajPliku rodzaj_pliku, string firma_id, string wersja_xml, List<ATTACHMENT> zalaczniki)
+        internal bool Wyslij(string plik, Common.RodzajPliku rodzaj_pliku, string firma_id, string wersja_xml = "", List<ATTACHMENT> zalaczniki = null)
         {
             string linia = "";
             switch (rodzaj_pliku)

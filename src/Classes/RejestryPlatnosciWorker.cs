@@ -4,6 +4,8 @@ using Soneta.Business.UI;
 using Soneta.Types;
 using TeldaRia.Classes;
 using Soneta.Business.Licence;
+[assembly: Soneta.Business.Worker(typeof(TeldaRia.RejestryPlatnosciWorker), typeof(Soneta.Core.DokEwidencji))]
+
 
 namespace TeldaRia
 {

@@ -9,6 +9,8 @@ using Soneta.Business.App;
 using Soneta.Business.Licence;
 using TeldaRia.Classes;
 using Soneta.Handel;
+[assembly: Soneta.Business.Worker(typeof(TeldaRia.Forms.Extender.EksportKontrahentowBezOknaWorker), typeof(Soneta.CRM.Kontrahent))]
+
 
 namespace TeldaRia.Forms.Extender
 {

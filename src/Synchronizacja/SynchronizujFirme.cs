@@ -8,6 +8,8 @@ using Soneta.Business;
 using Soneta.Business.UI;
 using Soneta.Business.Licence;
 using TeldaRia.Classes;
+[assembly: Soneta.Business.Worker(typeof(TeldaRia.Forms.Extender.SynchronizujFirmeWorker), typeof(Soneta.Core.DokEwidencji))]
+
 
 namespace TeldaRia.Forms.Extender
 {

@@ -16,18 +16,12 @@ using Soneta.Towary;
 using Soneta.Business.Licence;
 using Soneta.Business;
 using Soneta.Types;
+using View = Soneta.Business.View;
 
 namespace TeldaRia.Classes
 {
-    public class Obsluga
+    public partial class Obsluga
     {
-        private readonly string path;
-        Soneta.Business.Session session;
-        CRMModule crmMod;
-        TowaryModule tm;
-        int Sek { get; set; }
-
-        internal string Company_program_id { get; set; }
 
         /// <summary>
         /// Przygotowanie do wysyłania informacji o dokumentach sprzedaży i zakupu

@@ -1,4 +1,5 @@
 using Soneta.Business;
+using TeldaRia.Classes;
 
 namespace TeldaRia.Forms.Extender
 {

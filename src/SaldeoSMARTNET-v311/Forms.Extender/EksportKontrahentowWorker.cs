@@ -8,6 +8,8 @@ using Soneta.Business.UI;
 using Soneta.Business.App;
 using Soneta.Business.Licence;
 using TeldaRia.Classes;
+[assembly: Soneta.Business.Worker(typeof(TeldaRia.Forms.Extender.EksportKontrahentowWorker), typeof(Soneta.CRM.Kontrahent))]
+
 
 namespace TeldaRia.Forms.Extender
 {

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using Soneta.Business;
 using Soneta.Business.UI;
+[assembly: Soneta.Business.Worker(typeof(TeldaRia.Forms.Extender.FolderRoboczyInfoWorker), typeof(Soneta.Core.DokEwidencji))]
+
 
 namespace TeldaRia.Forms.Extender
 {

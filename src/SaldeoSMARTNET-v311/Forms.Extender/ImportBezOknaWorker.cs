@@ -4,6 +4,8 @@ using Soneta.Business.UI;
 using Soneta.Types;
 using Soneta.Business.Licence;
 using TeldaRia.Classes;
+[assembly: Soneta.Business.Worker(typeof(TeldaRia.Forms.Extender.ImportBezOknaWorker), typeof(Soneta.Core.DokEwidencji))]
+
 
 namespace TeldaRia.Forms.Extender
 {

@@ -1,4 +1,5 @@
 using Soneta.Business;
+using TeldaRia.Classes;
 using TeldaRia.Configuration;
 
 namespace TeldaRia.Forms.Extender

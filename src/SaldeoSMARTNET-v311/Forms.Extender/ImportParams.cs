@@ -1,5 +1,6 @@
 using TeldaRia.Configuration;
 using Soneta.Business;
+using TeldaRia.Classes;
 
 namespace TeldaRia.Forms.Extender
 {

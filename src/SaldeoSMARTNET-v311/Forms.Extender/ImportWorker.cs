@@ -5,6 +5,8 @@ using Soneta.Types;
 using Soneta.Business.Licence;
 using TeldaRia.Classes;
 using TeldaRia.Configuration;
+[assembly: Soneta.Business.Worker(typeof(TeldaRia.Forms.Extender.ImportWorker), typeof(Soneta.Core.DokEwidencji))]
+
 
 namespace TeldaRia.Forms.Extender
 {

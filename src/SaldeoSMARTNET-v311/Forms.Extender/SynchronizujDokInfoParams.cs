@@ -1,5 +1,6 @@
 using Soneta.Types;
 using Soneta.Business;
+using TeldaRia.Classes;
 
 namespace TeldaRia.Forms.Extender
 {

@@ -7,6 +7,7 @@ using Soneta.Import;
 using Soneta.Ksiega;
 using Soneta.Types;
 using Soneta.Waluty;
+using View = Soneta.Business.View;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

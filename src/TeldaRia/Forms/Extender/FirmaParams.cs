@@ -12,7 +12,7 @@ namespace TeldaRia.Forms.Extender
     {
         public string wynik;
         internal COMPANY firma;
-        internal ROOT xml;
+        internal EnovaSaldeo.classes.ROOT xml;
         public TeldaRia.Classes.Obsluga eksport;
         public int sek;
 

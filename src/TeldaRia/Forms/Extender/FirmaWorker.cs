@@ -2,6 +2,8 @@ using Soneta.Business;
 using Soneta.Types;
 using TeldaRia.Classes;
 using Soneta.Business.Licence;
+[assembly: Soneta.Business.Worker(typeof(TeldaRia.Forms.Extender.FirmaWorker), typeof(Soneta.Core.DokEwidencji))]
+
 
 namespace TeldaRia.Forms.Extender
 {

@@ -3,6 +3,8 @@ using Soneta.Business;
 using Soneta.Business.Licence;
 using Soneta.Types;
 using System;
+[assembly: Soneta.Business.Worker(typeof(TeldaRia.Forms.Extender.ImportDokumentowBezOknaWorker), typeof(Soneta.Core.DokEwidencji))]
+
 
 namespace TeldaRia.Forms.Extender
 {

@@ -4,6 +4,8 @@ using Soneta.Business;
 using Soneta.Business.Licence;
 using Soneta.Types;
 using System;
+[assembly: Soneta.Business.Worker(typeof(TeldaRia.Forms.Extender.ImportDokumentowWorker), typeof(Soneta.Core.DokEwidencji))]
+
 
 namespace TeldaRia.Forms.Extender
 {

@@ -2,6 +2,8 @@ using TeldaRia.Classes;
 using Soneta.Business;
 using Soneta.Business.Licence;
 using System;
+[assembly: Soneta.Business.Worker(typeof(TeldaRia.Forms.Extender.ImportWyciagowBezOknaWorker), typeof(Soneta.Kasa.RaportESP))]
+
 
 namespace TeldaRia.Forms.Extender
 {

@@ -1,4 +1,5 @@
 using TeldaRia.Classes;
+using System;
 using Soneta.Business;
 
 namespace TeldaRia.Forms.Extender

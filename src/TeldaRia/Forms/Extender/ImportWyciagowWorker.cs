@@ -3,6 +3,8 @@ using TeldaRia.Configuration;
 using Soneta.Business;
 using Soneta.Business.Licence;
 using System;
+[assembly: Soneta.Business.Worker(typeof(TeldaRia.Forms.Extender.ImportWyciagowWorker), typeof(Soneta.Kasa.RaportESP))]
+
 
 namespace TeldaRia.Forms.Extender
 {

@@ -1,0 +1,270 @@
+// Stand-in for enova365 (Soneta), which cannot be had here: sessions, contexts, rows, tables and views of Soneta.Business.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Soneta.Business.App;
+
+namespace Soneta.Business
+{
+    public class Session : IDisposable
+    {
+        readonly Dictionary<Type, object> modules = new Dictionary<Type, object>();
+        public Session(Login login, bool readOnly, bool config) { Login = login; ReadOnly = readOnly; Config = config; }
+        public Login Login { get; }
+        public bool ReadOnly { get; }
+        public bool Config { get; }
+        public bool IsDisposed { get; private set; }
+        public int SaveCount { get; private set; }
+        public Guid DatabaseGuid => Login.Database.Guid;
+        public ITransaction Logout(bool editMode) => new SessionTransaction(this, editMode);
+        public void Save() => SaveCount++;
+        public void Dispose() => IsDisposed = true;
+        public T GetModule<T>(Func<Session, T> create) where T : Module
+        {
+            if (!modules.TryGetValue(typeof(T), out object m)) modules[typeof(T)] = m = create(this);
+            return (T)m;
+        }
+    }
+
+    public interface ITransaction : IDisposable
+    {
+        void Commit();
+        void CommitUI();
+    }
+
+    public class SessionTransaction : ITransaction
+    {
+        public SessionTransaction(Session session, bool editMode) { Session = session; EditMode = editMode; }
+        public Session Session { get; }
+        public bool EditMode { get; }
+        public bool Committed { get; private set; }
+        public void Commit() => Committed = true;
+        public void CommitUI() => Committed = true;
+        public void Dispose() { }
+    }
+
+    public class Context
+    {
+        public Context(Session session) { Session = session; }
+        public static Context Empty { get; } = new Context(null);
+        public Session Session { get; }
+        public Login Login => Session?.Login;
+        public Context Clone(Session session) => new Context(session);
+        public Context Clone() => new Context(Session);
+    }
+
+    public abstract class Module
+    {
+        protected Module(Session session) { Session = session ?? throw new ArgumentNullException(nameof(session)); }
+        public Session Session { get; }
+    }
+
+    public class Row
+    {
+        Features features;
+        public Guid Guid { get; set; }
+        public int ID { get; internal set; }
+        public Table Table { get; internal set; }
+        public Session Session { get; set; }
+        public Features Features => features ?? (features = new Features(this));
+        public bool IsAdded => Table != null;
+
+        // check run by Table.AddRow before the row is stored (may throw DuplicatedRowException)
+        protected internal virtual void OnAdding() { }
+        protected internal virtual void OnAdded() { }
+
+        // rows of another table of the same database
+        protected IEnumerable<T> RowsOf<T>(string tableName) where T : Row =>
+            Table == null ? Enumerable.Empty<T>() : Table.Database.Storage[tableName].OfType<T>().ToList();
+        protected SubTable Related(string tableName, Func<Row, bool> filter) =>
+            Table == null ? null : new SubTable(new Table(Table.Session, tableName), filter);
+        public override string ToString() => GetType().Name + " " + Guid;
+    }
+
+    public class Table : IEnumerable<Row>
+    {
+        public Table(Session session, string name)
+        {
+            Session = session ?? throw new ArgumentNullException(nameof(session));
+            Name = name;
+        }
+        public string Name { get; }
+        public Session Session { get; }
+        public Database Database => Session.Login.Database;
+        public virtual Table Root => this;
+        protected virtual IEnumerable<Row> BaseRows => Database.Storage[Name];
+        public IEnumerable<Row> Rows => BaseRows.ToList();
+        public int Count => BaseRows.Count();
+        public FeatureDefinitions FeatureDefinitions => new FeatureDefinitions(Root);
+        public View CreateView() => new View(this);
+
+        public virtual void AddRow(Row row)
+        {
+            if (row == null) throw new ArgumentNullException(nameof(row));
+            if (row.Table != null) throw new InvalidOperationException($"Wiersz {row} jest już dodany do tabeli {row.Table.Name}");
+            row.Table = this;
+            if (row.Session == null) row.Session = Session;
+            try { row.OnAdding(); }
+            catch { row.Table = null; throw; }
+            if (row.Guid == Guid.Empty) row.Guid = Guid.NewGuid();
+            row.ID = Database.Storage.NextId();
+            Database.Storage[Name].Add(row);
+            row.OnAdded();
+        }
+
+        public IEnumerator<Row> GetEnumerator() => Rows.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        public override string ToString() => Name;
+    }
+
+    // a part of a table (rows of one key, of one parent row ...); adding goes to the whole table
+    public class SubTable : Table
+    {
+        readonly Table parent;
+        readonly Func<Row, bool> filter;
+        public SubTable(Table parent, Func<Row, bool> filter) : base(parent.Session, parent.Name) { this.parent = parent; this.filter = filter; }
+        public override Table Root => parent.Root;
+        protected override IEnumerable<Row> BaseRows => parent.Rows.Where(filter);
+        public override void AddRow(Row row) => parent.AddRow(row);
+    }
+
+    // keyed lookup of a table: WgKodu[...], WgEuVAT[...] ...
+    public class TableIndex<TKey, TResult>
+    {
+        readonly Func<TKey, TResult> lookup;
+        public TableIndex(Func<TKey, TResult> lookup) { this.lookup = lookup; }
+        public TResult this[TKey key] => lookup(key);
+    }
+
+    public class View : IEnumerable<Row>
+    {
+        Condition condition = Condition.Empty;
+        public View(Table table) { Table = table; }
+        public Table Table { get; }
+        public Condition Condition { get => condition; set => condition = value ?? Condition.Empty; }
+        List<Row> Select() => Table.Rows.Where(r => condition.Match(r)).ToList();
+        public int Count => Select().Count;
+        public Row this[int index] => Select()[index];
+        public Row GetFirst() => Select().FirstOrDefault();
+        public IEnumerator<Row> GetEnumerator() => Select().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public abstract class Condition
+    {
+        public static Condition Empty { get; } = new AllCondition();
+        public abstract bool Match(Row row);
+        public static Condition operator &(Condition a, Condition b) =>
+            a == null || a is AllCondition ? b ?? Empty : b == null || b is AllCondition ? a : new AndCondition(a, b);
+        public static Condition operator |(Condition a, Condition b) =>
+            a == null || a is AllCondition || b == null || b is AllCondition ? Empty : new OrCondition(a, b);
+        public static Condition operator !(Condition a) => new NotCondition(a ?? Empty);
+
+        class AllCondition : Condition { public override bool Match(Row row) => true; public override string ToString() => "*"; }
+        class AndCondition : Condition
+        {
+            readonly Condition a, b;
+            public AndCondition(Condition a, Condition b) { this.a = a; this.b = b; }
+            public override bool Match(Row row) => a.Match(row) && b.Match(row);
+            public override string ToString() => $"({a} & {b})";
+        }
+        class OrCondition : Condition
+        {
+            readonly Condition a, b;
+            public OrCondition(Condition a, Condition b) { this.a = a; this.b = b; }
+            public override bool Match(Row row) => a.Match(row) || b.Match(row);
+            public override string ToString() => $"({a} | {b})";
+        }
+        class NotCondition : Condition
+        {
+            readonly Condition a;
+            public NotCondition(Condition a) { this.a = a; }
+            public override bool Match(Row row) => !a.Match(row);
+            public override string ToString() => $"!{a}";
+        }
+    }
+
+    // conditions on a field of the row, read by property name ("A.B" reads a property of a property)
+    public abstract class FieldCondition : Condition
+    {
+        protected FieldCondition(string field) { Field = field; }
+        public string Field { get; }
+
+        protected object Read(Row row)
+        {
+            object value = row;
+            foreach (string name in Field.Split('.'))
+            {
+                if (value == null) return null;
+                var p = value.GetType().GetProperty(name);
+                if (p == null) throw new ArgumentException($"Brak pola '{name}' w wierszu {value.GetType().Name}");
+                value = p.GetValue(value, null);
+            }
+            return value;
+        }
+        protected int Compare(Row row, object value) => Comparer.Default.Compare(Read(row), value);
+
+        public class Equal : FieldCondition
+        {
+            public Equal(string field, object value) : base(field) { Value = value; }
+            public object Value { get; }
+            public override bool Match(Row row) => object.Equals(Read(row), Value);
+            public override string ToString() => $"{Field} = {Value}";
+        }
+        public class FieldBool : FieldCondition
+        {
+            public FieldBool(string field) : base(field) { }
+            public override bool Match(Row row) => Read(row) is bool b && b;
+            public override string ToString() => Field;
+        }
+        public class GreaterEqual : FieldCondition
+        {
+            public GreaterEqual(string field, object value) : base(field) { Value = value; }
+            public object Value { get; }
+            public override bool Match(Row row) => Compare(row, Value) >= 0;
+            public override string ToString() => $"{Field} >= {Value}";
+        }
+        public class LessEqual : FieldCondition
+        {
+            public LessEqual(string field, object value) : base(field) { Value = value; }
+            public object Value { get; }
+            public override bool Match(Row row) => Compare(row, Value) <= 0;
+            public override string ToString() => $"{Field} <= {Value}";
+        }
+    }
+
+    public class DuplicatedRowException : Exception
+    {
+        public DuplicatedRowException(string message, Row row1, Row row2 = null) : base(message) { Row1 = row1; Row2 = row2; }
+        // Row1: the row already in the table; Row2: the row that would duplicate it
+        public Row Row1 { get; }
+        public Row Row2 { get; }
+    }
+
+    public class Params
+    {
+        public Params(params object[] values) { Values = values ?? new object[0]; }
+        public object[] Values { get; }
+        public override string ToString() => string.Join(", ", Values);
+    }
+
+    public class LookupInfo
+    {
+        public LookupInfo(params Item[] items) { Items = items.ToList(); }
+        public List<Item> Items { get; }
+        public class Item
+        {
+            public Item(string name, object dataSource) { Name = name; DataSource = dataSource; }
+            public string Name { get; }
+            public object DataSource { get; }
+        }
+    }
+
+    public class BusinessModule : Module
+    {
+        public BusinessModule(Session session) : base(session) { FeatureDefs = new Table(session, "FeatureDefs"); }
+        public static BusinessModule GetInstance(Session session) => session.GetModule(s => new BusinessModule(s));
+        public Table FeatureDefs { get; }
+    }
+}
