@@ -66,8 +66,9 @@ namespace Tests
             proces = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" \"{Konto}\"")
             { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
             string linia = proces.StandardOutput.ReadLine();
-            Assert.True(linia != null && linia.StartsWith("listening"), "Saldeo Pulpit nie wystartował: " + proces.StandardError.ReadToEnd());
-            proces.StandardOutput.ReadToEndAsync();
+            if (linia == null || !linia.StartsWith("listening"))
+                throw new InvalidOperationException("Saldeo Pulpit nie wystartował: " + proces.StandardError.ReadToEnd());
+            new Thread(() => proces.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
         }
 
         /// <summary>Dodaje firmę do konta; zwraca jej folder.</summary>
