@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Soneta.Business;
 using dalreFen;
 
@@ -22,9 +23,16 @@ namespace TeldaRia.Classes
             throw new NotImplementedException("Import dokumentów (J5) - issue 5");
         }
 
+        /// <summary>
+        /// Odczyt samego logu Saldeo Pulpit, gdy nie przyszedł plik odpowiedzi: zgłasza wyjątek z tym, co mówi log.
+        /// </summary>
         private void Read_only_log(string path, string plik, ref string komunikat)
         {
-            throw new NotImplementedException("Import dokumentów (J5) - issue 5");
+            using (StreamReader reader = new StreamReader(path + plik + ".log"))
+                komunikat = reader.ReadToEnd().Trim();
+            if (komunikat.Contains("ERROR=CONNECTION"))
+                throw new Exception("Błąd połączenia z serwerem Saldeo. Spróbuj później");
+            throw new Exception("Nie otrzymano pliku odpowiedzi z Saldeo. Saldeo Pulpit: " + komunikat);
         }
 
         /// <summary>
