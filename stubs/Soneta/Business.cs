@@ -263,8 +263,23 @@ namespace Soneta.Business
 
     public class BusinessModule : Module
     {
-        public BusinessModule(Session session) : base(session) { FeatureDefs = new Table(session, "FeatureDefs"); }
+        public BusinessModule(Session session) : base(session)
+        {
+            FeatureDefs = new Table(session, "FeatureDefs");
+            Attachments = new Table(session, "Attachments");
+        }
         public static BusinessModule GetInstance(Session session) => session.GetModule(s => new BusinessModule(s));
         public Table FeatureDefs { get; }
+        public Table Attachments { get; }
+    }
+
+    // an attachment of a row; a link attachment holds an address instead of a file
+    public class Attachment : Row
+    {
+        public Attachment(Row parent) { Parent = parent; }
+        public Row Parent { get; }
+        public string Name { get; set; } = "";
+        public string Link { get; set; } = "";
+        public override string ToString() => Name;
     }
 }

@@ -20,6 +20,7 @@ namespace Soneta.Core
 
     public enum StatusStawkiVat { Opodatkowana, Zw, NiePodlega, Brutto }
     public enum TypDokumentu { Inny, Zakup, Sprzedaz }
+    public enum StanEwidencji { Bufor, Wprowadzony }
 
     public class Adres
     {
@@ -110,6 +111,11 @@ namespace Soneta.Core
             public string NumerDokumentu { get; set; } = "";
             public string Opis { get; set; } = "";
             public IPodmiot Podmiot { get; set; }
+            public Date DataWplywu { get; set; }
+            public Date DataEwidencji { get; set; }
+            public Date DataOperacji { get; set; }
+            public string NumerDodatkowy { get; set; } = "";
+            public StanEwidencji Stan { get; set; }
 
             protected internal override void OnAdding()
             {

@@ -1,10 +1,9 @@
 // Stand-in for enova365 (Soneta), which cannot be had here: Soneta.Import (import invoices).
 using Soneta.Core;
+using Soneta.EwidencjaVat;
 
 namespace Soneta.Import
 {
-    public class FakturaImportowaEwidencja : DokEwidencji
-    {
-        public FakturaImportowaEwidencja() { Typ = TypDokumentu.Zakup; }
-    }
+    // an import invoice: a purchase VAT-register document
+    public class FakturaImportowaEwidencja : ZakupEwidencja { }
 }

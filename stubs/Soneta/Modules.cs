@@ -1,14 +1,6 @@
-// Stand-in for enova365 (Soneta), which cannot be had here: modules the add-in imports but does not use yet.
+// Stand-in for enova365 (Soneta), which cannot be had here: modules the add-in imports but does not use.
 using Soneta.Business;
 
-namespace Soneta.Handel
-{
-    public class HandelModule : Module
-    {
-        public HandelModule(Session session) : base(session) { }
-        public static HandelModule GetInstance(Session session) => session.GetModule(s => new HandelModule(s));
-    }
-}
 
 namespace Soneta.Zadania
 {

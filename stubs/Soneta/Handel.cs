@@ -1,0 +1,44 @@
+// Stand-in for enova365 (Soneta), which cannot be had here: Soneta.Handel (trade documents and their positions).
+using Soneta.Business;
+using Soneta.Core;
+using Soneta.CRM;
+using Soneta.Towary;
+using Soneta.Types;
+
+namespace Soneta.Handel
+{
+    public class HandelModule : Module
+    {
+        public HandelModule(Session session) : base(session)
+        {
+            DokHandlowe = new Table(session, "DokHandlowe");
+            PozycjeDokHan = new Table(session, "PozycjeDokHan");
+        }
+        public static HandelModule GetInstance(Session session) => session.GetModule(s => new HandelModule(s));
+        public Table DokHandlowe { get; }
+        public Table PozycjeDokHan { get; }
+    }
+
+    public class DokumentHandlowy : Row
+    {
+        public string Numer { get; set; } = "";
+        public string NumerObcy { get; set; } = "";
+        public Kontrahent Kontrahent { get; set; }
+        public Date Data { get; set; }
+        public StanEwidencji Stan { get; set; }
+        public SubTable Pozycje => Related("PozycjeDokHan", r => ((PozycjaDokHandlowego)r).Dokument == this);
+        public override string ToString() => NumerObcy;
+    }
+
+    public class PozycjaDokHandlowego : Row
+    {
+        public PozycjaDokHandlowego(DokumentHandlowy dokument) { Dokument = dokument; }
+        public DokumentHandlowy Dokument { get; }
+        public Towar Towar { get; set; }
+        public decimal Ilosc { get; set; }
+        public Currency Cena { get; set; }
+        public Currency WartoscNetto { get; set; }
+        public DefinicjaStawkiVat DefinicjaStawki { get; set; }
+        public override string ToString() => $"{Towar} {Ilosc}";
+    }
+}
