@@ -255,6 +255,8 @@ namespace TeldaRia.Classes
 
                                     }
                                     il_zaimp_tran += 1;
+                                    if (!uzyte_wyc.Contains(raport.Numer))
+                                        uzyte_wyc.Add(raport.Numer);
                                 }
                                 catch (Exception ex)
                                 {
