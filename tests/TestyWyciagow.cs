@@ -151,5 +151,35 @@ namespace Tests
                 Assert.Equal(StanRozliczenia.Całkowite, platnosc.StanRozliczenia);
             }
         }
+    
+        // J8 "Import dokumentów, faktur i wyciągów": ImportBezOknaWorker.Start za CheckAddinLicence
+        [Fact]
+        public void ImportWszystkiego_TakWysylaNowychKontrahentow()
+        {
+            using (var pulpit = new Pulpit())
+            {
+                var enova = TestyDokumentow.Przygotuj(pulpit, "documents.xml",
+                    "<DOCUMENTS>" + TestyDokumentow.Dokument("101", "FZ/1", "INVOICE_COST", "11", TestyDokumentow.Pozycja("100.00", "23.00", "23")) + "</DOCUMENTS>");
+                string folder = Path.Combine(pulpit.Konto, "1");
+                File.WriteAllText(Path.Combine(folder, "invoices.xml"), "<INVOICES><INVOICE><INVOICE_ID>501</INVOICE_ID><NUMBER>FV/5</NUMBER>" +
+                    "<ISSUE_DATE>2026-11-05</ISSUE_DATE><SUM>123.00</SUM><CONTRACTOR><CONTRACTOR_ID>12</CONTRACTOR_ID></CONTRACTOR><ITEMS>" +
+                    TestyDokumentow.Pozycja("100.00", "23.00", "23") + "</ITEMS></INVOICE></INVOICES>");
+                Ewidencja(enova, "BANK", Rachunek);
+                Zapisz(folder, Wyciag(Rachunek, Operacja("DEBIT", "1000.00", 6, "Zapłata FZ/1", "11")));
+
+                var wynik = new Import(enova.Kontekst).StartImport(enova.Kontekst, enova.Sesja, TypImportu.wszystko, new DokParam(enova.Kontekst));
+
+                Assert.Contains("Ilość zaimportowanych dokumentów zakupu: 1", wynik.Text);
+                Assert.Contains("Ilość zaimportowanych faktur: 1", wynik.Text);
+                Assert.Contains("Ilość nowych kontrahentów: 1", wynik.Text);
+                var nowy = CRMModule.GetInstance(enova.Sesja).Kontrahenci.WgEuVAT["5213017228"].Cast<Kontrahent>().Single();
+                Assert.Same(nowy, Zaplaty(enova).Single().Podmiot);
+
+                wynik.YesHandler();
+
+                var wyslany = pulpit.Pozycje(@"1/contractors.xml", "CONTRACTOR").Single(k => (string)k.Element("CONTRACTOR_ID") == "11");
+                Assert.Equal(nowy.Guid.ToString(), (string)wyslany.Element("CONTRACTOR_PROGRAM_ID"));
+            }
+        }
     }
 }

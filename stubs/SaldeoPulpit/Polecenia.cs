@@ -149,7 +149,10 @@ namespace SaldeoPulpit
             foreach (var k in nadeslani)
             {
                 string pid = Xml.Pole(k, "CONTRACTOR_PROGRAM_ID");
-                var znany = pid.Length == 0 ? null : zapisani.FirstOrDefault(z => Xml.Pole(z, "CONTRACTOR_PROGRAM_ID") == pid);
+                string sid = Xml.Pole(k, "CONTRACTOR_ID");
+                // znany po identyfikatorze programu, a gdy go nie ma na koncie - po identyfikatorze Saldeo z pliku
+                var znany = (pid.Length == 0 ? null : zapisani.FirstOrDefault(z => Xml.Pole(z, "CONTRACTOR_PROGRAM_ID") == pid))
+                    ?? (sid.Length == 0 ? null : zapisani.FirstOrDefault(z => Xml.Pole(z, "CONTRACTOR_ID") == sid));
                 var wynik = new XElement("CONTRACTOR",
                     new XElement("CONTRACTOR_PROGRAM_ID", pid),
                     new XElement("CONTRACTOR_ID", Xml.Pole(znany, "CONTRACTOR_ID")));
@@ -158,7 +161,7 @@ namespace SaldeoPulpit
                 var braki = new[] { "CONTRACTOR_PROGRAM_ID", "SHORT_NAME", "FULL_NAME" }.Where(n => Xml.Pole(k, n).Length == 0).ToList();
                 string nip = Nip(k);
                 var konflikt = nip.Length == 0 ? null
-                    : zapisani.FirstOrDefault(z => Xml.Pole(z, "CONTRACTOR_PROGRAM_ID") != pid && Nip(z) == nip);
+                    : zapisani.FirstOrDefault(z => z != znany && Xml.Pole(z, "CONTRACTOR_PROGRAM_ID") != pid && Nip(z) == nip);
 
                 if (braki.Count > 0)
                 {
