@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Soneta.Business;
@@ -116,9 +115,14 @@ namespace TeldaRia.Classes
             }
             catch (Exception ex)
             {
-                wynik = string.Format("{0}Dokument {1} nie został dodany: {2}\n", wynik, dok.NUMBER, ex.Message);
-                return 0;
+                return Nie_dodano(dok, ex);
             }
+        }
+
+        private int Nie_dodano(Dok_fv_base dok, Exception ex)
+        {
+            wynik = string.Format("{0}Dokument {1} nie został dodany: {2}\n", wynik, dok.NUMBER, ex.Message);
+            return 0;
         }
 
         /// <summary>
@@ -210,8 +214,7 @@ namespace TeldaRia.Classes
             }
             catch (Exception ex)
             {
-                wynik = string.Format("{0}Dokument {1} nie został dodany: {2}\n", wynik, dok.NUMBER, ex.Message);
-                return 0;
+                return Nie_dodano(dok, ex);
             }
         }
 

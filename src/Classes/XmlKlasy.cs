@@ -250,9 +250,7 @@ namespace dalreFen
     public class DOCUMENT_ITEM
     {
         public string CODE { get; set; }
-        public string NAME { get; set; }
         public string AMOUNT { get; set; }
-        public string UNIT { get; set; }
         public string UNIT_VALUE { get; set; }
         public string NETTO { get; set; }
         public string RATE { get; set; }

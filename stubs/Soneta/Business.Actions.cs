@@ -3,12 +3,12 @@ using System;
 
 namespace Soneta.Business
 {
-    public enum ActionIcon { None, Export, Import, Synchronize, Excel, Up, Down, Refresh }
+    public enum ActionIcon { Export, Synchronize, Excel, Up }
 
     [Flags]
-    public enum ActionMode { None = 0, SingleSession = 1, ReadOnlySession = 2, Progress = 4, Immediate = 8, OnlyForm = 16 }
+    public enum ActionMode { SingleSession = 1, ReadOnlySession = 2, Progress = 4, Immediate = 8 }
 
-    public enum ActionTarget { Menu, Toolbar, ToolbarWithText, LocalMenu }
+    public enum ActionTarget { Menu, ToolbarWithText }
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
     public class ActionAttribute : Attribute
@@ -30,8 +30,7 @@ namespace Soneta.Business
     [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public class WorkerAttribute : Attribute
     {
-        public WorkerAttribute(Type workerType, Type dataType) { WorkerType = workerType; DataType = dataType; }
+        public WorkerAttribute(Type workerType, Type dataType) { WorkerType = workerType; }
         public Type WorkerType { get; }
-        public Type DataType { get; }
     }
 }

@@ -14,19 +14,17 @@ namespace Soneta.Business.App
     {
         public Database(string nip, string name = "Firma")
         {
-            Name = name;
             Pieczątka = new Pieczatka { Nazwa = name, NazwaPelna = name, NIP = nip ?? "" };
             using (var s = Login("Administrator").CreateSession(false, true))
                 Seed(s);
         }
         public Guid Guid { get; } = Guid.NewGuid();
-        public string Name { get; set; }
         // the company data (CoreModule.Config.Firma.Pieczątka)
         public Pieczatka Pieczątka { get; }
         // the add-in's settings in the database configuration: name -> value
         public Dictionary<string, string> Ustawienia { get; } = new Dictionary<string, string>();
         public MemoryStorage Storage { get; } = new MemoryStorage();
-        public Login Login(string user) => new Login(this, user);
+        public Login Login(string user) => new Login(this);
 
         // what a new enova database holds that the add-in relies on
         void Seed(Session s)
@@ -39,22 +37,20 @@ namespace Soneta.Business.App
                 stawki.AddRow(new DefinicjaStawkiVat { Kod = kod, Status = status, Procent = new Percent(procent) });
             CRMModule.GetInstance(s).Kontrahenci.AddRow(new Kontrahent { Kod = "!INCYDENTALNY", Nazwa = "Kontrahent incydentalny" });
             var waluty = WalutyModule.GetInstance(s);
-            waluty.Waluty.AddRow(new Waluta { Guid = Waluta.PLN, Symbol = "PLN", Nazwa = "Złoty polski" });
+            waluty.Waluty.AddRow(new Waluta { Guid = Waluta.PLN, Symbol = "PLN" });
             waluty.TabeleKursowe.AddRow(new TabelaKursowa { Symbol = "NBP", Nazwa = "NBP - kurs średni" });
         }
     }
 
     public class Login
     {
-        public Login(Database database, string userName) { Database = database; UserName = userName; }
+        public Login(Database database) { Database = database; }
         public Database Database { get; }
-        public string UserName { get; }
-        public Session CreateSession(bool readOnly, bool config) => new Session(this, readOnly, config);
+        public Session CreateSession(bool readOnly, bool config) => new Session(this);
         public LicenceData GetLicenceData() => new LicenceData();
 
         // this stand-in holds no add-in licence: the check always refuses
         public void CheckAddinLicence(string producent, string nazwa, string publicKey, bool produkcja, bool silent = false) =>
             throw new AddinLicenceException($"Brak licencji na dodatek \"{nazwa}\" firmy {producent}. Dodatek nie może zostać uruchomiony.");
-        public override string ToString() => UserName;
     }
 }

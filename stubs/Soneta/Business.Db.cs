@@ -15,7 +15,6 @@ namespace Soneta.Business.Db
                 return rows;
             }
         }
-        public IEnumerable<string> TableNames => tables.Keys;
         public int NextId() => ++lastId;
     }
 }

@@ -1,18 +1,17 @@
 // Stand-in for enova365 (Soneta), which cannot be had here: features (cechy) of rows and their definitions.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Soneta.Types;
 
 namespace Soneta.Business
 {
-    public enum FeatureTypeNumber { String, Bool, Int, Double, Decimal, Date, DoubleCy, Currency, Percent }
+    public enum FeatureTypeNumber { String, Double, Decimal, Date, DoubleCy }
     public enum FeatureReadOnlyMode { Standard, ReadOnly }
-    public enum FeatureAlgorithm { None, Filter, Calculate }
+    public enum FeatureAlgorithm { None, Filter }
 
     // the features of one row: reading a defined feature that was never set gives the default of its type
-    // (string "", bool false, numbers 0, Date.Empty, a reference feature null); reading an undefined one gives null;
+    // (string "", numbers 0, Date.Empty, a reference feature null); reading an undefined one gives null;
     // setting an undefined one throws
     public class Features
     {
@@ -38,19 +37,16 @@ namespace Soneta.Business
         public object this[FeatureDefinition definition] { get => this[definition.Name]; set => this[definition.Name] = value; }
     }
 
-    public class FeatureDefinitions : IEnumerable<FeatureDefinition>
+    public class FeatureDefinitions
     {
         readonly Table table;
         public FeatureDefinitions(Table table) { this.table = table; }
         public static FeatureDefinitions None { get; } = new FeatureDefinitions(null);
-        public string TableName => table?.Name;
         public Table BaseTable => table == null ? null : BusinessModule.GetInstance(table.Session).FeatureDefs;
         IEnumerable<FeatureDefinition> All => table == null ? Enumerable.Empty<FeatureDefinition>()
             : table.Database.Storage["FeatureDefs"].OfType<FeatureDefinition>().Where(d => d.TableName == table.Name).ToList();
         public bool Contains(string name) => this[name] != null;
         public FeatureDefinition this[string name] => All.FirstOrDefault(d => d.Name == name);
-        public IEnumerator<FeatureDefinition> GetEnumerator() => All.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class FeatureDefinition : Row
@@ -74,14 +70,10 @@ namespace Soneta.Business
                 if (!string.IsNullOrEmpty(ReferenceTableItem)) return typeof(Row);
                 switch (TypeNumber)
                 {
-                    case FeatureTypeNumber.Bool: return typeof(bool);
-                    case FeatureTypeNumber.Int: return typeof(int);
                     case FeatureTypeNumber.Double: return typeof(double);
                     case FeatureTypeNumber.Decimal: return typeof(decimal);
                     case FeatureTypeNumber.Date: return typeof(Date);
                     case FeatureTypeNumber.DoubleCy: return typeof(DoubleCy);
-                    case FeatureTypeNumber.Currency: return typeof(Currency);
-                    case FeatureTypeNumber.Percent: return typeof(Percent);
                     default: return typeof(string);
                 }
             }
@@ -102,8 +94,7 @@ namespace Soneta.Business
         public object InvokeGetListStatic(Session session)
         {
             if (string.IsNullOrEmpty(ReferenceTableItem)) return null;
-            return new LookupInfo(new LookupInfo.Item(ReferenceTableItem, new Table(session, ReferenceTableItem).CreateView()));
+            return new LookupInfo(new LookupInfo.Item(new Table(session, ReferenceTableItem).CreateView()));
         }
-        public override string ToString() => $"{TableName}.{Name}";
     }
 }

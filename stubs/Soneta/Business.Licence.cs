@@ -3,9 +3,9 @@ using System;
 
 namespace Soneta.Business.Licence
 {
-    public enum LicencjaProgramu { KPiR, KS, Handel, Kadry, Place, CRM, Kasa, EwidencjaVat }
+    public enum LicencjaProgramu { KPiR, KS }
 
-    public enum Kolor { Undefined, Brak, Zielony, Niebieski, Czerwony }
+    public enum Kolor { Undefined, Brak }
 
     public class LicenceData
     {

@@ -3,7 +3,7 @@ using System;
 
 namespace Soneta.Business.UI
 {
-    public enum MessageBoxInformationType { Information, Warning, Error, Question }
+    public enum MessageBoxInformationType { Information, Warning, Error }
 
     public class MessageBoxInformation
     {
@@ -14,6 +14,5 @@ namespace Soneta.Business.UI
         public MessageBoxInformationType Type { get; set; }
         public Func<object> YesHandler { get; set; }
         public Func<object> NoHandler { get; set; }
-        public override string ToString() => $"[{Caption}] {Text}";
     }
 }

@@ -10,16 +10,12 @@ namespace Soneta.Business
     public class Session : IDisposable
     {
         readonly Dictionary<Type, object> modules = new Dictionary<Type, object>();
-        public Session(Login login, bool readOnly, bool config) { Login = login; ReadOnly = readOnly; Config = config; }
+        public Session(Login login) { Login = login; }
         public Login Login { get; }
-        public bool ReadOnly { get; }
-        public bool Config { get; }
-        public bool IsDisposed { get; private set; }
-        public int SaveCount { get; private set; }
         public Guid DatabaseGuid => Login.Database.Guid;
-        public ITransaction Logout(bool editMode) => new SessionTransaction(this, editMode);
-        public void Save() => SaveCount++;
-        public void Dispose() => IsDisposed = true;
+        public ITransaction Logout(bool editMode) => new SessionTransaction();
+        public void Save() { }
+        public void Dispose() { }
         public T GetModule<T>(Func<Session, T> create) where T : Module
         {
             if (!modules.TryGetValue(typeof(T), out object m)) modules[typeof(T)] = m = create(this);
@@ -35,12 +31,8 @@ namespace Soneta.Business
 
     public class SessionTransaction : ITransaction
     {
-        public SessionTransaction(Session session, bool editMode) { Session = session; EditMode = editMode; }
-        public Session Session { get; }
-        public bool EditMode { get; }
-        public bool Committed { get; private set; }
-        public void Commit() => Committed = true;
-        public void CommitUI() => Committed = true;
+        public void Commit() { }
+        public void CommitUI() { }
         public void Dispose() { }
     }
 
@@ -49,15 +41,12 @@ namespace Soneta.Business
         public Context(Session session) { Session = session; }
         public static Context Empty { get; } = new Context(null);
         public Session Session { get; }
-        public Login Login => Session?.Login;
         public Context Clone(Session session) => new Context(session);
-        public Context Clone() => new Context(Session);
     }
 
     public abstract class Module
     {
-        protected Module(Session session) { Session = session ?? throw new ArgumentNullException(nameof(session)); }
-        public Session Session { get; }
+        protected Module(Session session) { if (session == null) throw new ArgumentNullException(nameof(session)); }
     }
 
     public class Row
@@ -68,7 +57,6 @@ namespace Soneta.Business
         public Table Table { get; internal set; }
         public Session Session { get; set; }
         public Features Features => features ?? (features = new Features(this));
-        public bool IsAdded => Table != null;
 
         // check run by Table.AddRow before the row is stored (may throw DuplicatedRowException)
         protected internal virtual void OnAdding() { }
@@ -115,7 +103,6 @@ namespace Soneta.Business
 
         public IEnumerator<Row> GetEnumerator() => Rows.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-        public override string ToString() => Name;
     }
 
     // a part of a table (rows of one key, of one parent row ...); adding goes to the whole table
@@ -157,31 +144,20 @@ namespace Soneta.Business
         public abstract bool Match(Row row);
         public static Condition operator &(Condition a, Condition b) =>
             a == null || a is AllCondition ? b ?? Empty : b == null || b is AllCondition ? a : new AndCondition(a, b);
-        public static Condition operator |(Condition a, Condition b) =>
-            a == null || a is AllCondition || b == null || b is AllCondition ? Empty : new OrCondition(a, b);
         public static Condition operator !(Condition a) => new NotCondition(a ?? Empty);
 
-        class AllCondition : Condition { public override bool Match(Row row) => true; public override string ToString() => "*"; }
+        class AllCondition : Condition { public override bool Match(Row row) => true; }
         class AndCondition : Condition
         {
             readonly Condition a, b;
             public AndCondition(Condition a, Condition b) { this.a = a; this.b = b; }
             public override bool Match(Row row) => a.Match(row) && b.Match(row);
-            public override string ToString() => $"({a} & {b})";
-        }
-        class OrCondition : Condition
-        {
-            readonly Condition a, b;
-            public OrCondition(Condition a, Condition b) { this.a = a; this.b = b; }
-            public override bool Match(Row row) => a.Match(row) || b.Match(row);
-            public override string ToString() => $"({a} | {b})";
         }
         class NotCondition : Condition
         {
             readonly Condition a;
             public NotCondition(Condition a) { this.a = a; }
             public override bool Match(Row row) => !a.Match(row);
-            public override string ToString() => $"!{a}";
         }
     }
 
@@ -210,43 +186,36 @@ namespace Soneta.Business
             public Equal(string field, object value) : base(field) { Value = value; }
             public object Value { get; }
             public override bool Match(Row row) => object.Equals(Read(row), Value);
-            public override string ToString() => $"{Field} = {Value}";
         }
         public class FieldBool : FieldCondition
         {
             public FieldBool(string field) : base(field) { }
             public override bool Match(Row row) => Read(row) is bool b && b;
-            public override string ToString() => Field;
         }
         public class GreaterEqual : FieldCondition
         {
             public GreaterEqual(string field, object value) : base(field) { Value = value; }
             public object Value { get; }
             public override bool Match(Row row) => Compare(row, Value) >= 0;
-            public override string ToString() => $"{Field} >= {Value}";
         }
         public class LessEqual : FieldCondition
         {
             public LessEqual(string field, object value) : base(field) { Value = value; }
             public object Value { get; }
             public override bool Match(Row row) => Compare(row, Value) <= 0;
-            public override string ToString() => $"{Field} <= {Value}";
         }
     }
 
     public class DuplicatedRowException : Exception
     {
-        public DuplicatedRowException(string message, Row row1, Row row2 = null) : base(message) { Row1 = row1; Row2 = row2; }
-        // Row1: the row already in the table; Row2: the row that would duplicate it
+        public DuplicatedRowException(string message, Row row1) : base(message) { Row1 = row1; }
+        // Row1: the row already in the table
         public Row Row1 { get; }
-        public Row Row2 { get; }
     }
 
     public class Params
     {
-        public Params(params object[] values) { Values = values ?? new object[0]; }
-        public object[] Values { get; }
-        public override string ToString() => string.Join(", ", Values);
+        public Params(params object[] values) { }
     }
 
     public class LookupInfo
@@ -255,8 +224,7 @@ namespace Soneta.Business
         public List<Item> Items { get; }
         public class Item
         {
-            public Item(string name, object dataSource) { Name = name; DataSource = dataSource; }
-            public string Name { get; }
+            public Item(object dataSource) { DataSource = dataSource; }
             public object DataSource { get; }
         }
     }
@@ -280,6 +248,5 @@ namespace Soneta.Business
         public Row Parent { get; }
         public string Name { get; set; } = "";
         public string Link { get; set; } = "";
-        public override string ToString() => Name;
     }
 }

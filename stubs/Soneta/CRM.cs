@@ -79,7 +79,7 @@ namespace Soneta.CRM
         {
             var inny = Table.Root.Rows.Cast<Kontrahent>().FirstOrDefault(k => k != this && string.Equals(k.Kod, nowyKod, StringComparison.OrdinalIgnoreCase));
             if (inny != null)
-                throw new DuplicatedRowException($"Kontrahent o kodzie '{nowyKod}' już istnieje.", inny, this);
+                throw new DuplicatedRowException($"Kontrahent o kodzie '{nowyKod}' już istnieje.", inny);
         }
 
         protected internal override void OnAdding()
@@ -94,6 +94,5 @@ namespace Soneta.CRM
             }
             else Sprawdz(kod);
         }
-        public override string ToString() => Kod;
     }
 }

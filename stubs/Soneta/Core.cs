@@ -10,7 +10,6 @@ namespace Soneta.Core
     public interface IPodmiot
     {
         string Kod { get; }
-        string Nazwa { get; }
     }
 
     public interface IElementSlownika
@@ -32,7 +31,6 @@ namespace Soneta.Core
         public string Miejscowosc { get; set; } = "";
         public string KodKraju { get; set; } = "PL";
         public string Telefon { get; set; } = "";
-        public override string ToString() => $"{Ulica} {NrDomu}{(string.IsNullOrEmpty(NrLokalu) ? "" : "/" + NrLokalu)}, {KodPocztowyS} {Miejscowosc}".Trim();
     }
 
     public class Pieczatka
@@ -41,7 +39,6 @@ namespace Soneta.Core
         public string NazwaPelna { get; set; } = "";
         public string NIP { get; set; } = "";
         public string EuVAT { get; set; } = "";
-        public string REGON { get; set; } = "";
         public Adres Adres { get; } = new Adres();
     }
 
@@ -54,7 +51,6 @@ namespace Soneta.Core
             DokEwidencja = new DokEwidencjaTable(session);
             DefDokumentow = new DefDokumentowTable(session);
             CentraKosztow = new CentraKosztow(session);
-            ElemSlownikow = new Table(session, "ElemSlownikow");
         }
         public static CoreModule GetInstance(Session session) => session.GetModule(s => new CoreModule(s));
         public static CoreModule GetInstance(Context context) => GetInstance(context.Session ?? throw new ArgumentException("Kontekst bez sesji"));
@@ -64,7 +60,6 @@ namespace Soneta.Core
         public DokEwidencjaTable DokEwidencja { get; }
         public DefDokumentowTable DefDokumentow { get; }
         public CentraKosztow CentraKosztow { get; }
-        public Table ElemSlownikow { get; }
 
         public class ConfigInfo
         {
@@ -134,29 +129,24 @@ namespace Soneta.Core
         // the register entry itself (as enova's Ewidencja of a document)
         public DokEwidencji Ewidencja => this;
         public SubTable Dekrety => Related("Dekrety", r => ((Dekret)r).Dokument == this);
-        public override string ToString() => Numer;
     }
 
     public class DefinicjaDokumentu : Row
     {
         public string Symbol { get; set; } = "";
-        public string Nazwa { get; set; } = "";
         public TypDokumentu Typ { get; set; }
         public bool Blokada { get; set; }
-        public override string ToString() => Symbol;
     }
 
     public class DefinicjaStawkiVat : Row
     {
-        DefinicjaStawkiVat baza;
         public string Kod { get; set; } = "";
         public StatusStawkiVat Status { get; set; }
         public Percent Procent { get; set; }
         public bool Rolnicza { get; set; }
         public bool Blokada { get; set; }
-        // the base rate this one belongs to (itself unless set)
-        public DefinicjaStawkiVat BazaVatowska { get => baza ?? this; set => baza = value; }
-        public override string ToString() => Kod;
+        // the base rate this one belongs to (itself)
+        public DefinicjaStawkiVat BazaVatowska => this;
     }
 
     public class CentraKosztow : Table
@@ -171,17 +161,12 @@ namespace Soneta.Core
         public string Nazwa { get; set; } = "";
         public string Opis { get; set; } = "";
         public bool Zablokowane { get; set; }
-        public override string ToString() => Nazwa;
     }
 
     public class ElemSlownika : Row, IElementSlownika
     {
-        string segment;
-        public string Kategoria { get; set; } = "";
         public string Symbol { get; set; } = "";
-        public string Nazwa { get; set; } = "";
-        public bool Blokada { get; set; }
-        public string Segment { get => segment ?? Symbol; set => segment = value; }
+        public string Segment => Symbol;
         public override string ToString() => Symbol;
     }
 }

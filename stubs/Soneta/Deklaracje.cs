@@ -7,18 +7,10 @@ using Soneta.Types;
 
 namespace Soneta.Deklaracje
 {
-    public class DeklaracjeModule : Module
-    {
-        public DeklaracjeModule(Session session) : base(session) { Deklaracje = new Table(session, "Deklaracje"); }
-        public static DeklaracjeModule GetInstance(Session session) => session.GetModule(s => new DeklaracjeModule(s));
-        public Table Deklaracje { get; }
-    }
-
     public class NumerDeklaracji
     {
         public NumerDeklaracji(int numer) { Numer = numer; }
         public int Numer { get; }
-        public override string ToString() => Numer.ToString();
     }
 }
 
@@ -35,7 +27,6 @@ namespace Soneta.Deklaracje.PIT
         public PIT DeklaracjaKorygowana { get; set; }
         // the payments made for this declaration
         public List<Platnosc> Platnosci => RowsOf<Platnosc>("Platnosci").Where(p => p.Dokument == this).ToList();
-        public override string ToString() => $"{Typ} {RokMiesiac}";
     }
 
     public class PIT5 : PIT

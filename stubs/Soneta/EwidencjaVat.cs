@@ -36,7 +36,6 @@ namespace Soneta.EwidencjaVat
         public DzialalnoscGospodarcza Dzialalnosc { get; set; }
         public Percent NKUP { get; set; }
         public string KolumnaKPiR { get; set; } = "";
-        public override string ToString() => $"{DefinicjaStawki} {Netto} {VAT}";
     }
 
     public class ZakupEwidencja : HandlowyEwidencja

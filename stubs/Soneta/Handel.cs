@@ -21,13 +21,11 @@ namespace Soneta.Handel
 
     public class DokumentHandlowy : Row
     {
-        public string Numer { get; set; } = "";
         public string NumerObcy { get; set; } = "";
         public Kontrahent Kontrahent { get; set; }
         public Date Data { get; set; }
         public StanEwidencji Stan { get; set; }
         public SubTable Pozycje => Related("PozycjeDokHan", r => ((PozycjaDokHandlowego)r).Dokument == this);
-        public override string ToString() => NumerObcy;
     }
 
     public class PozycjaDokHandlowego : Row
@@ -39,6 +37,5 @@ namespace Soneta.Handel
         public Currency Cena { get; set; }
         public Currency WartoscNetto { get; set; }
         public DefinicjaStawkiVat DefinicjaStawki { get; set; }
-        public override string ToString() => $"{Towar} {Ilosc}";
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for enova365 (Soneta), which cannot be had here: Soneta.Import (import invoices).
-using Soneta.Core;
 using Soneta.EwidencjaVat;
 
 namespace Soneta.Import

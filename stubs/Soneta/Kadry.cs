@@ -23,9 +23,5 @@ namespace Soneta.Kadry
     public class Pracownik : Row, IPodmiotKasowy
     {
         public string Kod { get; set; } = "";
-        public string Imie { get; set; } = "";
-        public string Nazwisko { get; set; } = "";
-        public string Nazwa => $"{Nazwisko} {Imie}".Trim();
-        public override string ToString() => Kod;
     }
 }

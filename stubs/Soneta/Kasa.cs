@@ -12,7 +12,7 @@ namespace Soneta.Kasa
 {
     public interface IPodmiotKasowy : IPodmiot { }
 
-    public enum TypEwidencjiSP { Kasowa, Bankowa, Inna }
+    public enum TypEwidencjiSP { Kasowa, Bankowa }
     public enum StanRozliczenia { Brak, Częściowe, Całkowite }
 
     public class KasaModule : Module
@@ -65,8 +65,6 @@ namespace Soneta.Kasa
     public class RachunekBankowy
     {
         public NumerRachunku Numer { get; set; } = new NumerRachunku();
-        public string Bank { get; set; } = "";
-        public override string ToString() => Numer?.ToString();
     }
 
     public class EwidencjaSP : Row
@@ -82,7 +80,6 @@ namespace Soneta.Kasa
         {
             if (Waluta == null) Waluta = RowsOf<Waluta>("Waluty").FirstOrDefault(w => w.Guid == Waluta.PLN);
         }
-        public override string ToString() => Symbol;
     }
 
     public class RaportESP : Row
@@ -109,7 +106,7 @@ namespace Soneta.Kasa
             if (o.IsEmpty) return;
             var inny = Table.Root.Rows.Cast<RaportESP>().FirstOrDefault(r => r != this && r.Kasa == Kasa && !r.okres.IsEmpty && r.okres.Overlaps(o));
             if (inny != null)
-                throw new DuplicatedRowException($"Raport {inny.Numer} ewidencji {Kasa?.Symbol} za okres {inny.okres} pokrywa się z okresem {o}", inny, this);
+                throw new DuplicatedRowException($"Raport {inny.Numer} ewidencji {Kasa?.Symbol} za okres {inny.okres} pokrywa się z okresem {o}", inny);
         }
         protected internal override void OnAdding()
         {
@@ -117,7 +114,6 @@ namespace Soneta.Kasa
             if (string.IsNullOrEmpty(Numer))
                 Numer = $"{Kasa?.Symbol}/{Table.Root.Rows.Cast<RaportESP>().Count(r => r.Kasa == Kasa) + 1:0000}";
         }
-        public override string ToString() => Numer;
     }
 
     public class Zaplata : Row
@@ -142,7 +138,6 @@ namespace Soneta.Kasa
             get => kwotaRaportu ?? (Kwota.Symbol == (Ewidencja?.Waluta?.Symbol ?? "PLN") ? Kwota : new Currency(0m, Ewidencja?.Waluta?.Symbol));
             set => kwotaRaportu = value;
         }
-        public override string ToString() => $"{GetType().Name} {DataDokumentu} {Kwota}";
     }
 
     public class WplataRaport : Zaplata { public WplataRaport(RaportESP raport) : base(raport) { } }
@@ -155,7 +150,6 @@ namespace Soneta.Kasa
         public string NumerDokumentu { get; set; } = "";
         public Currency Kwota { get; set; }
         public Date Termin { get; set; }
-        public string Opis { get; set; } = "";
         public Currency Rozliczono { get; set; }
         public StanRozliczenia StanRozliczenia { get; set; }
         public override string ToString() => $"{NumerDokumentu} {Kwota}";
@@ -190,7 +184,6 @@ namespace Soneta.Kasa
     {
         public string Nazwa { get; set; } = "";
         public bool Blokada { get; set; }
-        public override string ToString() => Nazwa;
     }
 
     public class RachunekBankowyKontrahenta : Row
@@ -199,6 +192,5 @@ namespace Soneta.Kasa
         public Kontrahent Podmiot { get; }
         public bool Blokada { get; set; }
         public RachunekBankowy Rachunek { get; } = new RachunekBankowy();
-        public override string ToString() => Rachunek.ToString();
     }
 }

@@ -15,13 +15,11 @@ namespace Soneta.Ksiega
             Matryce = new MatrycaTable(session);
             OpisAnalityczny = new Table(session, "OpisAnalityczny");
             Konta = new Konta(session);
-            Dekrety = new Table(session, "Dekrety");
         }
         public static KsiegaModule GetInstance(Session session) => session.GetModule(s => new KsiegaModule(s));
         public MatrycaTable Matryce { get; }
         public Table OpisAnalityczny { get; }
         public Konta Konta { get; }
-        public Table Dekrety { get; }
 
         public class MatrycaTable : Table
         {
@@ -34,30 +32,22 @@ namespace Soneta.Ksiega
     public class Matryca : Row
     {
         public string Symbol { get; set; } = "";
-        public string Nazwa { get; set; } = "";
         public override string ToString() => Symbol;
     }
 
-    // a payment matrix; Execute records each application (document, payment, parameters)
+    // a payment matrix; Execute records each application (its payment)
     public class MatrycaZaplaty : Matryca
     {
         public List<Wykonanie> Wykonania { get; } = new List<Wykonanie>();
-        public void Execute(Row dokument, Zaplata zaplata, Params parametry) => Wykonania.Add(new Wykonanie(dokument, zaplata, parametry));
+        public void Execute(Row dokument, Zaplata zaplata, Params parametry) => Wykonania.Add(new Wykonanie(zaplata));
         public class Wykonanie
         {
-            public Wykonanie(Row dokument, Zaplata zaplata, Params parametry) { Dokument = dokument; Zaplata = zaplata; Params = parametry; }
-            public Row Dokument { get; }
+            public Wykonanie(Zaplata zaplata) { Zaplata = zaplata; }
             public Zaplata Zaplata { get; }
-            public Params Params { get; }
         }
     }
 
-    public class OkresObrachunkowy : Row
-    {
-        public string Symbol { get; set; } = "";
-        public FromTo Okres { get; set; }
-        public override string ToString() => Symbol;
-    }
+    public class OkresObrachunkowy : Row { }
 
     public class Konta : Table
     {
@@ -74,13 +64,11 @@ namespace Soneta.Ksiega
         public string Grupa { get; set; } = "";
         public bool Syntetyczne { get; set; }
         public bool ZabronioneKsiegowanie { get; set; }
-        public override string ToString() => Symbol;
     }
 
     public class ZapisKPiR
     {
         public int Lp { get; set; }
-        public override string ToString() => Lp.ToString();
     }
 
     public class Dekret : Row
@@ -88,7 +76,6 @@ namespace Soneta.Ksiega
         public Row Dokument { get; set; }
         public string Numer { get; set; } = "";
         public ZapisKPiR KPiR { get; set; } = new ZapisKPiR();
-        public override string ToString() => Numer;
     }
 
     public class ElemOpisuAnalitycznego : Row
@@ -99,7 +86,6 @@ namespace Soneta.Ksiega
         public Currency KwotaDodatkowa { get; set; }
         public string Opis { get; set; } = "";
         public CentrumKosztow CentrumKosztow { get; set; }
-        public override string ToString() => $"{Wymiar} {Symbol} {Kwota}";
     }
 
     public class ElementOpisuEwidencji : ElemOpisuAnalitycznego

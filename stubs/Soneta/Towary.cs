@@ -9,18 +9,15 @@ namespace Soneta.Towary
         public TowaryModule(Session session) : base(session)
         {
             Towary = new Table(session, "Towary");
-            KodyTwrKontrahent = new Table(session, "KodyTwrKontrahent");
         }
         public static TowaryModule GetInstance(Session session) => session.GetModule(s => new TowaryModule(s));
         public Table Towary { get; }
-        public Table KodyTwrKontrahent { get; }
     }
 
     public class Jednostka
     {
         public Jednostka(string kod) { Kod = kod; }
         public string Kod { get; }
-        public override string ToString() => Kod;
     }
 
     public class Towar : Row
@@ -31,16 +28,12 @@ namespace Soneta.Towary
         public Jednostka Jednostka { get; set; } = new Jednostka("szt");
         public string PKWiU { get; set; } = "";
         public SubTable KodyKontrahenta => Related("KodyTwrKontrahent", r => ((KodTwrKontrahent)r).Towar == this);
-        public override string ToString() => Kod;
     }
 
     // a contractor's own code for a good
     public class KodTowaru
     {
-        public KodTowaru(string kod, string nazwa = "") { Kod = kod; Nazwa = nazwa; }
         public string Kod { get; }
-        public string Nazwa { get; }
-        public override string ToString() => Kod;
     }
 
     public class KodTwrKontrahent : Row
@@ -48,6 +41,5 @@ namespace Soneta.Towary
         public Towar Towar { get; set; }
         public Kontrahent Kontrahent { get; set; }
         public KodTowaru Kod { get; set; }
-        public override string ToString() => Kod?.ToString();
     }
 }

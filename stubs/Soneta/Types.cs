@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace Soneta.Types
 {
-    public struct Date : IComparable, IComparable<Date>, IEquatable<Date>
+    public struct Date : IComparable, IEquatable<Date>
     {
         readonly DateTime dt;
         public Date(DateTime dateTime) { dt = dateTime.Date; }
@@ -17,14 +17,11 @@ namespace Soneta.Types
 
         public int Year => dt.Year;
         public int Month => dt.Month;
-        public int Day => dt.Day;
         public bool IsEmpty => this == Empty;
 
         public Date AddDays(int days) => new Date(dt.AddDays(days));
         public Date AddMonths(int months) => new Date(dt.AddMonths(months));
-        public Date AddYears(int years) => new Date(dt.AddYears(years));
         public Date FirstDayMonth() => new Date(dt.Year, dt.Month, 1);
-        public Date LastDayMonth() => FirstDayMonth().AddMonths(1).AddDays(-1);
 
         static readonly string[] formats = { "yyyy-MM-dd", "yyyy.MM.dd", "yyyy-MM-ddTHH:mm:ss", "yyyy-MM-dd HH:mm:ss", "dd.MM.yyyy", "dd-MM-yyyy" };
         public static Date Parse(string s)
@@ -36,11 +33,8 @@ namespace Soneta.Types
         }
 
         public static explicit operator DateTime(Date d) => d.dt;
-        public static explicit operator Date(DateTime d) => new Date(d);
         public static bool operator ==(Date a, Date b) => a.dt == b.dt;
         public static bool operator !=(Date a, Date b) => a.dt != b.dt;
-        public static bool operator <(Date a, Date b) => a.dt < b.dt;
-        public static bool operator >(Date a, Date b) => a.dt > b.dt;
         public static bool operator <=(Date a, Date b) => a.dt <= b.dt;
         public static bool operator >=(Date a, Date b) => a.dt >= b.dt;
 
@@ -55,30 +49,22 @@ namespace Soneta.Types
 
     public struct YearMonth
     {
-        public YearMonth(int year, int month) { Year = year; Month = month; }
-        public YearMonth(Date date) : this(date.Year, date.Month) { }
         public int Year { get; }
         public int Month { get; }
-        public Date FirstDay => new Date(Year, Month, 1);
-        public override string ToString() => $"{Year:0000}-{Month:00}";
     }
 
     public struct FromTo
     {
         public FromTo(Date from, Date to) { From = from; To = to; }
-        public static readonly FromTo Empty = default(FromTo);
         public Date From { get; }
         public Date To { get; }
         public bool IsEmpty => From == Date.Empty && To == Date.Empty;
         public int Months => (To.Year - From.Year) * 12 + To.Month - From.Month + 1;
         public bool IsClosedPeriod() => From != Date.MinValue && To != Date.MaxValue && From <= To;
-        public bool Contains(Date d) => From <= d && d <= To;
         public bool Contains(FromTo other) => From <= other.From && other.To <= To;
         public bool Overlaps(FromTo other) => From <= other.To && other.From <= To;
         public override bool Equals(object obj) => obj is FromTo o && o.From == From && o.To == To;
         public override int GetHashCode() => From.GetHashCode() ^ To.GetHashCode();
-        public static bool operator ==(FromTo a, FromTo b) => a.Equals(b);
-        public static bool operator !=(FromTo a, FromTo b) => !a.Equals(b);
         public override string ToString() => From == To ? From.ToString() : $"{From}..{To}";
     }
 
@@ -88,10 +74,8 @@ namespace Soneta.Types
         readonly string symbol;
         public Currency(decimal value) : this(value, DefaultSymbol) { }
         public Currency(decimal value, string symbol) { Value = value; this.symbol = string.IsNullOrEmpty(symbol) ? DefaultSymbol : symbol; }
-        public static readonly Currency Zero = new Currency(0m);
         public decimal Value { get; }
         public string Symbol => symbol ?? DefaultSymbol;
-        public bool IsZero => Value == 0m;
 
         static string Same(Currency a, Currency b)
         {
@@ -100,13 +84,9 @@ namespace Soneta.Types
             throw new InvalidOperationException($"Nie można łączyć kwot w różnych walutach: {a.Symbol} i {b.Symbol}");
         }
         public static Currency operator +(Currency a, Currency b) => new Currency(a.Value + b.Value, Same(a, b));
-        public static Currency operator -(Currency a, Currency b) => new Currency(a.Value - b.Value, Same(a, b));
-        public static Currency operator -(Currency a) => new Currency(-a.Value, a.Symbol);
         public static Currency operator *(Currency a, double factor) => new Currency(a.Value * (decimal)factor, a.Symbol);
         public static bool operator ==(Currency a, decimal b) => a.Value == b;
         public static bool operator !=(Currency a, decimal b) => a.Value != b;
-        public static bool operator ==(Currency a, Currency b) => a.Equals(b);
-        public static bool operator !=(Currency a, Currency b) => !a.Equals(b);
 
         public bool Equals(Currency other) => Value == other.Value && Symbol == other.Symbol;
         public override bool Equals(object obj) => obj is Currency c && Equals(c);
@@ -114,7 +94,7 @@ namespace Soneta.Types
         public override string ToString() => Value.ToString("N2", CultureInfo.CurrentCulture) + " " + Symbol;
     }
 
-    public struct Percent : IEquatable<Percent>
+    public struct Percent
     {
         public Percent(decimal value) { Value = value; }
         public static readonly Percent Zero = new Percent(0m);
@@ -124,7 +104,6 @@ namespace Soneta.Types
         public bool Equals(Percent other) => Value == other.Value;
         public override bool Equals(object obj) => obj is Percent p && Equals(p);
         public override int GetHashCode() => Value.GetHashCode();
-        public override string ToString() => (Value * 100m).ToString("0.##", CultureInfo.CurrentCulture) + "%";
     }
 
     public struct DoubleCy
@@ -143,13 +122,11 @@ namespace Soneta.Types
             result = new DoubleCy(v, parts.Length > 1 ? parts[1] : Currency.DefaultSymbol);
             return true;
         }
-        public override string ToString() => Value.ToString(CultureInfo.CurrentCulture) + " " + Symbol;
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
     public class CaptionAttribute : Attribute
     {
-        public CaptionAttribute(string caption) { Caption = caption; }
-        public string Caption { get; }
+        public CaptionAttribute(string caption) { }
     }
 }

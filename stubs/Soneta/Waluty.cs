@@ -28,14 +28,11 @@ namespace Soneta.Waluty
         // the Guid of the Polish zloty row every database holds
         public static readonly Guid PLN = new Guid("d5b8a0a4-3c4e-4a8e-9f45-000000000985");
         public string Symbol { get; set; } = "";
-        public string Nazwa { get; set; } = "";
-        public override string ToString() => Symbol;
     }
 
     public class TabelaKursowa : Row
     {
         public string Symbol { get; set; } = "";
         public string Nazwa { get; set; } = "";
-        public override string ToString() => Nazwa;
     }
 }
