@@ -35,6 +35,9 @@ namespace Soneta.Business.App
                 ("5%", StatusStawkiVat.Opodatkowana, 0.05m), ("0%", StatusStawkiVat.Opodatkowana, 0m),
                 ("zw.", StatusStawkiVat.Zw, 0m), ("np.", StatusStawkiVat.NiePodlega, 0m), ("-", StatusStawkiVat.Brutto, 0m) })
                 stawki.AddRow(new DefinicjaStawkiVat { Kod = kod, Status = status, Procent = new Percent(procent) });
+            var definicje = CoreModule.GetInstance(s).DefDokumentow;
+            definicje.AddRow(new DefinicjaDokumentu { Symbol = "ZAK", Typ = TypDokumentu.Zakup });
+            definicje.AddRow(new DefinicjaDokumentu { Symbol = "SPR", Typ = TypDokumentu.Sprzedaz });
             CRMModule.GetInstance(s).Kontrahenci.AddRow(new Kontrahent { Kod = "!INCYDENTALNY", Nazwa = "Kontrahent incydentalny" });
             var waluty = WalutyModule.GetInstance(s);
             waluty.Waluty.AddRow(new Waluta { Guid = Waluta.PLN, Symbol = "PLN" });
