@@ -16,7 +16,7 @@ namespace Tests
     public class TestyRejestrow
     {
         // dokument zakupu wprowadzony w enova (z cechą dravevan_saldeo_id, gdy pochodzi z Saldeo)
-        static DokEwidencji Dokument(Enova enova, Date data, string saldeoId)
+        static void Dokument(Enova enova, Date data, string saldeoId)
         {
             var core = CoreModule.GetInstance(enova.Sesja);
             if (!core.DokEwidencja.FeatureDefinitions.Contains("dravevan_saldeo_id"))
@@ -25,7 +25,6 @@ namespace Tests
             core.DokEwidencja.AddRow(dok);
             if (saldeoId != null)
                 dok.Features["dravevan_saldeo_id"] = saldeoId;
-            return dok;
         }
 
         // definicja dokumentu, którą ma każda nowa baza enova
