@@ -62,7 +62,8 @@ namespace Tests
             {
                 string polowa = "<PROGRAM_PARAMETERS><VAT_DEDUCTION_TYPE>PARTIAL_50</VAT_DEDUCTION_TYPE></PROGRAM_PARAMETERS>";
                 var enova = Przygotuj(pulpit, "documents.xml", "<DOCUMENTS>" +
-                    Dokument("101", "FZ/1", "INVOICE_COST", "11", Pozycja("100.00", "23.00", "23") + Pozycja("50.00", "4.00", "8") + Pozycja("200.00", "46.00", "23", polowa),
+                    Dokument("101", "FZ/1", "INVOICE_COST", "11", Pozycja("100.00", "23.00", "23") + Pozycja("50.00", "4.00", "8") + Pozycja("200.00", "46.00", "23", polowa) +
+                        "<ITEM><GROSS>100.00</GROSS><RATE>-</RATE></ITEM><ITEM><GROSS>50.00</GROSS><RATE>-</RATE></ITEM>",
                         "<PAYMENT_DATE>2026-11-19</PAYMENT_DATE>") +
                     Dokument("102", "FS/1", "INVOICE_SALES", "12", Pozycja("100.00", "23.00", "23"), "<CURRENCY_ISO4217>EUR</CURRENCY_ISO4217><CURRENCY_RATE>4.30</CURRENCY_RATE>") +
                     Dokument("103", "FI/1", "INVOICE_COST", "12", Pozycja("500.00", "0.00", "0"), "", "Faktura importowa - enova") + "</DOCUMENTS>");
@@ -77,6 +78,7 @@ namespace Tests
                 var zakup = Dok<ZakupEwidencja>(enova, "FZ/1");
                 Assert.Equal(new[] { 300m, 69m }, Vat(zakup, "23%"));
                 Assert.Equal(new[] { 50m, 4m }, Vat(zakup, "8%"));
+                Assert.Equal(150m, zakup.ElementyVAT.Cast<ElemEwidencjiVAT>().Single(e => e.DefinicjaStawki.Kod == "-").Brutto.Value);
                 var nieodliczany = zakup.ElementyVAT.Cast<ElemEwidencjiVAT>().Single(e => e.Odliczenia == OdliczeniaVAT.Nieodliczany);
                 Assert.Equal(100m, nieodliczany.Netto.Value);
                 Assert.Equal("5213017228", ((Kontrahent)zakup.Podmiot).EuVAT);
@@ -131,7 +133,7 @@ namespace Tests
                 Assert.Contains("Ilość zaimportowanych dokumentów zakupu towarów i materiałów: 1", Importuj(enova, TypImportu.dokumenty).Text);
 
                 var dok = HandelModule.GetInstance(enova.Sesja).DokHandlowe.Cast<DokumentHandlowy>().Single();
-                Assert.Equal("FZ/3", dok.NumerObcy);
+                Assert.Equal(("FZ/3", "ZK"), (dok.NumerObcy, dok.Definicja.Symbol));
                 Assert.Equal(new[] { "T1:2:20", "T2:1:5" }, dok.Pozycje.Cast<PozycjaDokHandlowego>().Select(p => $"{p.Towar.Kod}:{p.Ilosc:0}:{p.WartoscNetto.Value:0}"));
             }
         }
@@ -172,6 +174,10 @@ namespace Tests
                 var sprzedaz = Dok<SprzedazEwidencja>(enova, "FV/5");
                 Assert.Equal(new[] { 100m, 23m }, Vat(sprzedaz, "23%"));
                 Assert.Equal(new Date(2026, 11, 19), Platnosci(enova, sprzedaz).Single().Termin);
+
+                // baza, której firmy nie ma na koncie: błąd Saldeo, a nie "brak faktur"
+                var obca = new Enova("OdpowiedzSaldeo=1");
+                Assert.Contains("Firmy brak w Saldeo", Assert.Throws<Exception>(() => Importuj(obca, TypImportu.faktury)).Message);
             }
         }
     }

@@ -81,10 +81,13 @@ namespace Tests
                 raport.Okres = new FromTo(new Date(2024, 3, 1), new Date(2024, 3, 10));
                 var matryca = new MatrycaZaplaty { Symbol = "PROWIZJA" };
                 KsiegaModule.GetInstance(enova.Sesja).Matryce.AddRow(matryca);
+                KsiegaModule.GetInstance(enova.Sesja).Matryce.AddRow(new Matryca { Symbol = "KSIEGOWANIE" });
                 Zapisz(pulpit.DodajFirme("1", enova.CompanyProgramId), Wyciag(Rachunek, Operacja("DEBIT", "12.00", 8, "Prowizja", null,
                     new XElement("PAYMENT_MATRIX", new XElement("MATRIX_SYMBOL", "PROWIZJA")),
                     new XElement("ANALYTICAL_DESCS", new XElement("ANALYTICAL_DESC",
-                        new XElement("DIMENSION_NAME", "Koszty"), new XElement("SYMBOL", "BANK"), new XElement("NETTO", "12.00"))))));
+                        new XElement("DIMENSION_NAME", "Koszty"), new XElement("SYMBOL", "BANK"), new XElement("NETTO", "12.00")))),
+                    // matryca innego rodzaju niż matryca zapłaty: operacja nie zostaje zaimportowana ani w połowie
+                    Operacja("DEBIT", "5.00", 9, "Opłata", null, new XElement("PAYMENT_MATRIX", new XElement("MATRIX_SYMBOL", "KSIEGOWANIE")))));
 
                 // ImportWyciagowWorker.Start za CheckAddinLicence: DokParam z ImportWyciagowParams
                 var parametry = new ImportWyciagowParams(enova.Kontekst);
@@ -146,6 +149,7 @@ namespace Tests
 
                 var wyplata = Zaplaty(enova)[1];
                 Assert.Same(dostawca, wyplata.Podmiot);
+                Assert.Equal("7", dostawca.Features["dravevan_saldeo_kontrahent_id"]);
                 var rozliczenie = kasa.RozliczeniaSP.Rows.Cast<RozliczenieSP>().Single();
                 Assert.Equal((platnosc, wyplata), (rozliczenie.Platnosc, rozliczenie.Zaplata));
                 Assert.Equal(StanRozliczenia.Całkowite, platnosc.StanRozliczenia);

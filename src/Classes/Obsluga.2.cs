@@ -256,11 +256,13 @@ namespace TeldaRia.Classes {
             if (zn_el != null) {
                zn_el.Netto += elemVAT.Netto;
                zn_el.VAT += elemVAT.VAT;
+               zn_el.Brutto += elemVAT.Brutto;
             } else {
                elementy_vat.Add(elemVAT);
             }
          } catch (Exception ex) {
             Console.WriteLine(ex.Message);
+            elementy_vat.Add(elemVAT);
          }
 
       } else {

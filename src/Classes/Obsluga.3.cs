@@ -201,7 +201,7 @@ namespace TeldaRia.Classes
                                             string symbol = operacja.PROGRAM_PARAMETERS.ENOVA_XML_BANK_OPERATION_PROGRAM_PARAMETERS.PAYMENT_MATRIX.MATRIX_SYMBOL.ToString();
                                             if (!string.IsNullOrEmpty(symbol))
                                             {
-                                                MatrycaZaplaty matrycaZaplaty = (MatrycaZaplaty)KsiegaModule.GetInstance(session).Matryce.WgSymbol[symbol];
+                                                MatrycaZaplaty matrycaZaplaty = (MatrycaZaplaty)KsiegaModule.GetInstance(session1).Matryce.WgSymbol[symbol];
 
                                                 if (matrycaZaplaty != null)
                                                 {
@@ -257,6 +257,7 @@ namespace TeldaRia.Classes
                                     il_zaimp_tran += 1;
                                     if (!uzyte_wyc.Contains(raport.Numer))
                                         uzyte_wyc.Add(raport.Numer);
+                                    tx.CommitUI();
                                 }
                                 catch (Exception ex)
                                 {
@@ -267,7 +268,6 @@ namespace TeldaRia.Classes
                                         Trace.WriteLine(ex.Message, Common.TraceName);
                                     }
                                 }
-                                tx.CommitUI();
 
                             }
                         }
@@ -459,7 +459,7 @@ namespace TeldaRia.Classes
 
                 }
                 if (fv.STATUS != null && fv.STATUS.ToString().Equals("ERROR") && fv.ERROR_MESSAGE != null)
-                    rezultat = fv.ERROR_MESSAGE.ToString();
+                    wynik = rezultat = fv.ERROR_MESSAGE.ToString();
                 il_fv_saldeo = fv.INVOICES.Count();
                 if (il_fv_saldeo < 1)
                     return "Brak faktur (wystawionych w SaldeoSMART) do zaimportowania.";
@@ -516,16 +516,19 @@ namespace TeldaRia.Classes
                     if (reader.NodeType == XmlNodeType.Element && reader.Name == "ERROR_CODE")
                     {
                         blad += "ERROR_CODE ";
+                        reader.Read();
                         if (reader.HasValue)
                             blad += reader.Value;
                     }
                     if (reader.NodeType == XmlNodeType.Element && reader.Name == "ERROR_MESSAGE")
                     {
                         blad += "ERROR_MESSAGE ";
+                        reader.Read();
                         if (reader.HasValue)
                             blad += reader.Value;
                     }
                 }
+                throw new Exception(blad);
             }
         }
 

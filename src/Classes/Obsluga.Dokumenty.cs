@@ -82,6 +82,7 @@ namespace TeldaRia.Classes
                         element.DefinicjaStawki = p.DefinicjaStawki;
                         element.Netto = p.Netto;
                         element.VAT = p.VAT;
+                        if (p.Brutto != 0) element.Brutto = p.Brutto;
                         if (p.rodzaj_isSet) element.Rodzaj = p.Rodzaj;
                         if (p.rodzajSprzedazy_isSet) element.RodzajSprzedazy = p.RodzajSprzedazy;
                         if (p.odliczenia_isSet) element.Odliczenia = p.Odliczenia;
@@ -192,7 +193,7 @@ namespace TeldaRia.Classes
 
                 using (ITransaction t = session.Logout(true))
                 {
-                    DokumentHandlowy dokument = new DokumentHandlowy() { Kontrahent = kontrahent, NumerObcy = dok.NUMBER, Data = Data(dok.ISSUE_DATE) };
+                    DokumentHandlowy dokument = new DokumentHandlowy() { Definicja = handel.DefDokHandlowych.WgSymbolu["ZK"], Kontrahent = kontrahent, NumerObcy = dok.NUMBER, Data = Data(dok.ISSUE_DATE) };
                     handel.DokHandlowe.AddRow(dokument);
                     for (int i = 0; i < towary.Count; i++)
                     {

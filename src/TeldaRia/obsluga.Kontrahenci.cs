@@ -231,6 +231,8 @@ namespace TeldaRia.Classes
 
             crmMod = CRMModule.GetInstance(session);
             View vw_kontrahent = crmMod.Kontrahenci.CreateView();
+            if (kontrahent != null)
+                vw_kontrahent.Condition &= new FieldCondition.Equal("Guid", kontrahent.Guid);
 
 
             bool tylko_wybrani = false;
@@ -395,6 +397,8 @@ namespace TeldaRia.Classes
 
                                 //uzupełniamy cechę z kodem Saldeo
                                 kontrahentrow.Features["dravevan_saldeo_kontrahent_id"] = k.CONTRACTOR_ID;
+                                t.Commit();
+                                s.Save();
 
                                 //przechodzimy do następnego
                                 continue;

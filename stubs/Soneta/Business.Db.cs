@@ -1,4 +1,5 @@
 // Stand-in for enova365 (Soneta), which cannot be had here: the storage behind the in-memory database.
+using System;
 using System.Collections.Generic;
 
 namespace Soneta.Business.Db
@@ -16,5 +17,20 @@ namespace Soneta.Business.Db
             }
         }
         public int NextId() => ++lastId;
+
+        // steps that undo the changes made while a transaction is open; transactions nest
+        readonly List<Action> undo = new List<Action>();
+        int open;
+        public int BeginTransaction() { open++; return undo.Count; }
+        public void Record(Action step) { if (open > 0) undo.Add(step); }
+        public void EndTransaction(int start, bool committed)
+        {
+            if (!committed)
+            {
+                for (int i = undo.Count - 1; i >= start; i--) undo[i]();
+                undo.RemoveRange(start, undo.Count - start);
+            }
+            if (--open == 0) undo.Clear();
+        }
     }
 }

@@ -31,6 +31,8 @@ namespace Soneta.Business
             {
                 if (!Definitions.Contains(name))
                     throw new ArgumentException($"Brak definicji cechy '{name}' w tabeli {row.Table?.Name ?? "(wiersz nie dodany do tabeli)"}");
+                bool had = values.TryGetValue(name, out object old);
+                row.Table.Database.Storage.Record(() => { if (had) values[name] = old; else values.Remove(name); });
                 values[name] = value;
             }
         }

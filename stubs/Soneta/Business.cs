@@ -13,7 +13,7 @@ namespace Soneta.Business
         public Session(Login login) { Login = login; }
         public Login Login { get; }
         public Guid DatabaseGuid => Login.Database.Guid;
-        public ITransaction Logout(bool editMode) => new SessionTransaction();
+        public ITransaction Logout(bool editMode) => new SessionTransaction(Login.Database.Storage);
         public void Save() { }
         public void Dispose() { }
         public T GetModule<T>(Func<Session, T> create) where T : Module
@@ -29,11 +29,20 @@ namespace Soneta.Business
         void CommitUI();
     }
 
+    // a transaction ended without Commit undoes the rows added and the features set in it
     public class SessionTransaction : ITransaction
     {
-        public void Commit() { }
-        public void CommitUI() { }
-        public void Dispose() { }
+        readonly Db.MemoryStorage storage;
+        readonly int start;
+        bool committed, ended;
+        public SessionTransaction(Db.MemoryStorage storage) { this.storage = storage; start = storage.BeginTransaction(); }
+        public void Commit() => committed = true;
+        public void CommitUI() => committed = true;
+        public void Dispose()
+        {
+            if (!ended) storage.EndTransaction(start, committed);
+            ended = true;
+        }
     }
 
     public class Context
@@ -98,6 +107,7 @@ namespace Soneta.Business
             if (row.Guid == Guid.Empty) row.Guid = Guid.NewGuid();
             row.ID = Database.Storage.NextId();
             Database.Storage[Name].Add(row);
+            Database.Storage.Record(() => { Database.Storage[Name].Remove(row); row.Table = null; });
             row.OnAdded();
         }
 

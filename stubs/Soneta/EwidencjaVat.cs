@@ -30,6 +30,7 @@ namespace Soneta.EwidencjaVat
         public DefinicjaStawkiVat DefinicjaStawki { get; set; }
         public Currency Netto { get; set; }
         public Currency VAT { get; set; }
+        public Currency Brutto { get; set; }
         public RodzajZakupuVAT Rodzaj { get; set; }
         public RodzajSprzedazyVAT RodzajSprzedazy { get; set; }
         public OdliczeniaVAT Odliczenia { get; set; }

@@ -20,7 +20,7 @@ namespace TeldaRia.Forms.Extender
         }
 
         [Action("/ &SaldeoSMART / &Import / &Import faktur",
-           Mode = ActionMode.SingleSession | ActionMode.ReadOnlySession | ActionMode.Progress,
+           Mode = ActionMode.SingleSession | ActionMode.Progress,
            Description = "Import faktur sprzedaży wystawionych w systemie SaldeoSMART",
            Icon = ActionIcon.Synchronize
            )]
