@@ -39,7 +39,7 @@ namespace Soneta.Business.App
             var definicje = CoreModule.GetInstance(s).DefDokumentow;
             definicje.AddRow(new DefinicjaDokumentu { Symbol = "ZAK", Typ = TypDokumentu.Zakup });
             definicje.AddRow(new DefinicjaDokumentu { Symbol = "SPR", Typ = TypDokumentu.Sprzedaz });
-            HandelModule.GetInstance(s).DefDokHandlowych.AddRow(new DefDokHandlowego { Symbol = "ZK", Nazwa = "Zakup krajowy" });
+            HandelModule.GetInstance(s).DefDokHandlowych.AddRow(new DefDokHandlowego { Symbol = "ZK" });
             CRMModule.GetInstance(s).Kontrahenci.AddRow(new Kontrahent { Kod = "!INCYDENTALNY", Nazwa = "Kontrahent incydentalny" });
             var waluty = WalutyModule.GetInstance(s);
             waluty.Waluty.AddRow(new Waluta { Guid = Waluta.PLN, Symbol = "PLN" });

@@ -34,15 +34,11 @@ namespace Soneta.Business
     {
         readonly Db.MemoryStorage storage;
         readonly int start;
-        bool committed, ended;
+        bool committed;
         public SessionTransaction(Db.MemoryStorage storage) { this.storage = storage; start = storage.BeginTransaction(); }
         public void Commit() => committed = true;
         public void CommitUI() => committed = true;
-        public void Dispose()
-        {
-            if (!ended) storage.EndTransaction(start, committed);
-            ended = true;
-        }
+        public void Dispose() => storage.EndTransaction(start, committed);
     }
 
     public class Context

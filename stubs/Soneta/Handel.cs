@@ -33,7 +33,6 @@ namespace Soneta.Handel
     public class DefDokHandlowego : Row
     {
         public string Symbol { get; set; } = "";
-        public string Nazwa { get; set; } = "";
     }
 
     // a trade document is added only with its definition set
