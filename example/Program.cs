@@ -30,7 +30,7 @@ static class Program
         bool tak = args.Contains("--yes");
 
         Session session = baza.Login("Administrator").CreateSession(false, false);
-        Context context = Context.Empty.Clone(session);
+        Context context = new Context(session);
 
         var akcje = from w in typeof(DravevanSaldeoContext).Assembly.GetCustomAttributes<WorkerAttribute>()
                     from m in w.WorkerType.GetMethods()

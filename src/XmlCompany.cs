@@ -112,7 +112,7 @@ namespace EnovaSaldeo.classes
         {
             get
             {
-                FirmaException.Validate(this.uSERNAMEField, string.Format("Błąd w polu Nazwa użytkownika."));
+                FirmaException.Validate(this.uSERNAMEField, "Błąd w polu Nazwa użytkownika.");
                 return this.uSERNAMEField;
             }
             set
@@ -126,7 +126,7 @@ namespace EnovaSaldeo.classes
         {
             get
             {
-                FirmaException.Validate(this.fIRST_NAMEField, string.Format("Błąd w polu Imię"));
+                FirmaException.Validate(this.fIRST_NAMEField, "Błąd w polu Imię");
                 return this.fIRST_NAMEField;
             }
             set
@@ -140,7 +140,7 @@ namespace EnovaSaldeo.classes
         {
             get
             {
-                FirmaException.Validate(this.lAST_NAMEField, string.Format("Błąd w polu Nazwisko"));
+                FirmaException.Validate(this.lAST_NAMEField, "Błąd w polu Nazwisko");
                 return this.lAST_NAMEField;
             }
             set
@@ -154,7 +154,7 @@ namespace EnovaSaldeo.classes
         {
             get
             {
-                FirmaException.Validate(this.eMAILField, string.Format("Błąd w polu Email"));
+                FirmaException.Validate(this.eMAILField, "Błąd w polu Email");
                 return this.eMAILField;
             }
             set
@@ -168,7 +168,7 @@ namespace EnovaSaldeo.classes
         {
             get
             {
-                FirmaException.Validate(this.sHORT_NAMEField, string.Format("Błąd w polu Nazwa skrócona (firmy)"));
+                FirmaException.Validate(this.sHORT_NAMEField, "Błąd w polu Nazwa skrócona (firmy)");
                 return this.sHORT_NAMEField;
             }
             set
@@ -182,7 +182,7 @@ namespace EnovaSaldeo.classes
         {
             get
             {
-                FirmaException.Validate(this.fULL_NAMEField, string.Format("Błąd w polu Nazwa  (pełna nazwa firmy)"));
+                FirmaException.Validate(this.fULL_NAMEField, "Błąd w polu Nazwa  (pełna nazwa firmy)");
                 return this.fULL_NAMEField;
             }
             set
@@ -209,7 +209,7 @@ namespace EnovaSaldeo.classes
         {
             get
             {
-                FirmaException.Validate(this.cITYField, string.Format("Błąd w polu Miasto  (firmy)"));
+                FirmaException.Validate(this.cITYField, "Błąd w polu Miasto  (firmy)");
                 return this.cITYField;
             }
             set
@@ -236,7 +236,7 @@ namespace EnovaSaldeo.classes
         {
             get
             {
-                FirmaException.Validate(this.sTREETField, string.Format("Błąd w polu Ulica  (firmy)"));
+                FirmaException.Validate(this.sTREETField, "Błąd w polu Ulica  (firmy)");
                 return this.sTREETField;
             }
             set

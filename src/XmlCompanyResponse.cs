@@ -110,7 +110,7 @@ namespace EnovaSaldeo.Classes
         {
             get
             {
-                FirmaException.Validate(this.uSERNAMEField, string.Format("Błąd w polu Nazwa użytkownika."));
+                FirmaException.Validate(this.uSERNAMEField, "Błąd w polu Nazwa użytkownika.");
                 return this.uSERNAMEField;
             }
             set
@@ -124,7 +124,7 @@ namespace EnovaSaldeo.Classes
         {
             get
             {
-                FirmaException.Validate(this.fIRST_NAMEField, string.Format("Błąd w polu Imię"));
+                FirmaException.Validate(this.fIRST_NAMEField, "Błąd w polu Imię");
                 return this.fIRST_NAMEField;
             }
             set
@@ -138,7 +138,7 @@ namespace EnovaSaldeo.Classes
         {
             get
             {
-                FirmaException.Validate(this.lAST_NAMEField, string.Format("Błąd w polu Nazwisko"));
+                FirmaException.Validate(this.lAST_NAMEField, "Błąd w polu Nazwisko");
                 return this.lAST_NAMEField;
             }
             set
@@ -152,7 +152,7 @@ namespace EnovaSaldeo.Classes
         {
             get
             {
-                FirmaException.Validate(this.eMAILField, string.Format("Błąd w polu Email"));
+                FirmaException.Validate(this.eMAILField, "Błąd w polu Email");
                 return this.eMAILField;
             }
             set
@@ -166,7 +166,7 @@ namespace EnovaSaldeo.Classes
         {
             get
             {
-                FirmaException.Validate(this.sHORT_NAMEField, string.Format("Błąd w polu Nazwa skrócona (firmy)"));
+                FirmaException.Validate(this.sHORT_NAMEField, "Błąd w polu Nazwa skrócona (firmy)");
                 return this.sHORT_NAMEField;
             }
             set
@@ -180,7 +180,7 @@ namespace EnovaSaldeo.Classes
         {
             get
             {
-                FirmaException.Validate(this.fULL_NAMEField, string.Format("Błąd w polu Nazwa  (pełna nazwa firmy)"));
+                FirmaException.Validate(this.fULL_NAMEField, "Błąd w polu Nazwa  (pełna nazwa firmy)");
                 return this.fULL_NAMEField;
             }
             set
@@ -207,7 +207,7 @@ namespace EnovaSaldeo.Classes
         {
             get
             {
-                FirmaException.Validate(this.cITYField, string.Format("Błąd w polu Miasto  (firmy)"));
+                FirmaException.Validate(this.cITYField, "Błąd w polu Miasto  (firmy)");
                 return this.cITYField;
             }
             set
@@ -234,7 +234,7 @@ namespace EnovaSaldeo.Classes
         {
             get
             {
-                FirmaException.Validate(this.sTREETField, string.Format("Błąd w polu Ulica  (firmy)"));
+                FirmaException.Validate(this.sTREETField, "Błąd w polu Ulica  (firmy)");
                 return this.sTREETField;
             }
             set

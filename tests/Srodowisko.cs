@@ -28,7 +28,7 @@ namespace Tests
             Baza = new Database(Nip, "Testowa");
             Ustaw(ustawienia);
             Sesja = Baza.Login("Administrator").CreateSession(false, false);
-            Kontekst = Context.Empty.Clone(Sesja);
+            Kontekst = new Context(Sesja);
         }
 
         /// <summary>Ustawienia dodatku w postaci "Nazwa=wartość".</summary>

@@ -472,7 +472,7 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
 
                 }
             }
-            throw new Exception(string.Format("Brak odpowiedzi z serwera. Proszę sprawdzić \n1. Czy saldeo pulpit działa \n2. Czy jest połączenie z internetem \n3. Zwiększyć czas oczekiwania na odpowiedź"));
+            throw new Exception("Brak odpowiedzi z serwera. Proszę sprawdzić \n1. Czy saldeo pulpit działa \n2. Czy jest połączenie z internetem \n3. Zwiększyć czas oczekiwania na odpowiedź");
 
         }
 
@@ -530,7 +530,7 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
                     if (kod_bledu == "6201")    // brak firmy w saldeo - wysłij plik firma.xml
                     {
                         wynik = "Firmy nie ma w Saldeo lub nie została zsynchronizowana";
-                        throw new Exception(string.Format("Firmy nie ma w Saldeo lub nie została zsynchronizowana"));
+                        throw new Exception("Firmy nie ma w Saldeo lub nie została zsynchronizowana");
                     }
                     else if (kod_bledu == "6001") // Tag company_program_Id nie odpowiada masterowi użytkownika, wyślij plik firmy z company_profix_id
                     {
@@ -577,7 +577,7 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
                     throw new Exception(string.Format(sb.ToString()));
                 }
             }
-            throw new Exception(string.Format("Wystąpił nieznany błąd"));
+            throw new Exception("Wystąpił nieznany błąd");
         }
 
         private string Czytaj_odpowiedz_kontrahenci(string odpowiedz, StringBuilder sb, ROOT dane)
@@ -614,7 +614,7 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
                     if (kod_bledu == "6201")    // brak firmy w saldeo - wysłij plik firma.xml
                     {
                         wynik = "Firmy nie ma w Saldeo lub nie została zsynchronizowana";
-                        throw new Exception(string.Format("Firmy nie ma w Saldeo lub nie została zsynchronizowana"));
+                        throw new Exception("Firmy nie ma w Saldeo lub nie została zsynchronizowana");
                     }
                     else if (kod_bledu == "6001") // Tag company_program_Id nie odpowiada masterowi użytkownika, wyślij plik firmy z company_profix_id
                     {
@@ -736,7 +736,7 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
 
                 return mess;
             }
-            throw new Exception(string.Format("Wystąpił nieznany błąd"));
+            throw new Exception("Wystąpił nieznany błąd");
         }
 
         internal bool IsEmail(string email)

@@ -30,7 +30,6 @@ namespace TeldaRia
         public object Start()
         {
             Session.Login.CheckAddinLicence(DravevanTools.Producent, DravevanTools.Nazwa, DravevanTools.enovaPublicKey, DravevanTools.Produkcja);
-            Context cx = Context.Empty.Clone(Session);
             System.Diagnostics.Trace.Write("SHOWOUTPUT", DravevanTools.TraceName);
             try
             {

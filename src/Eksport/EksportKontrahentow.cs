@@ -35,7 +35,6 @@ namespace TeldaRia.Forms.Extender
         {
             Session.Login.CheckAddinLicence(DravevanTools.Producent, DravevanTools.Nazwa, DravevanTools.enovaPublicKey, DravevanTools.Produkcja, true);
 
-            Context cx = Context.Empty.Clone(Session);
             try
             {
                 eksport = new TeldaRia.Classes.Obsluga(Get<int>(base.Context, "OdpowiedzSaldeo", 3), Session, this.context);

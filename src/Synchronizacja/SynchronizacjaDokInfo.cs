@@ -36,7 +36,6 @@ namespace TeldaRia.Forms.Extender
         public object Start()
         {
             Session.Login.CheckAddinLicence(DravevanTools.Producent, DravevanTools.Nazwa, DravevanTools.enovaPublicKey, DravevanTools.Produkcja, true);
-            Context cx = Context.Empty.Clone(Session);
 
             try
             {

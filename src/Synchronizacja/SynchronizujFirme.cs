@@ -35,11 +35,9 @@ namespace TeldaRia.Forms.Extender
         {
             Session.Login.CheckAddinLicence(DravevanTools.Producent, DravevanTools.Nazwa, DravevanTools.enovaPublicKey, DravevanTools.Produkcja, true);
 
-            object result = "";
-            Context cx = Context.Empty.Clone(Session);
             if (Params.MsgBox != null)
             {
-                return (Params.MsgBox);
+                return Params.MsgBox;
             }
             else
             {
@@ -55,8 +53,7 @@ namespace TeldaRia.Forms.Extender
                     {
                         string firmaId = Params.SelectedCompany[0].COMPANY_ID;
                         string wynik = "";
-                        result = Obsluga.Msg("Synchronizacja firmy z Saldeo", eksport.SynchronizujFirme(firmaId, ref wynik), MessageBoxInformationType.Information);
-                        return result;
+                        return Obsluga.Msg("Synchronizacja firmy z Saldeo", eksport.SynchronizujFirme(firmaId, ref wynik), MessageBoxInformationType.Information);
                     }
                     catch (Exception ex)
                     {

@@ -44,9 +44,7 @@ namespace Soneta.Business
     public class Context
     {
         public Context(Session session) { Session = session; }
-        public static Context Empty { get; } = new Context(null);
         public Session Session { get; }
-        public Context Clone(Session session) => new Context(session);
     }
 
     public abstract class Module

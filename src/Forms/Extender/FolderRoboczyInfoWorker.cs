@@ -34,7 +34,7 @@ namespace TeldaRia.Forms.Extender
                 return "Katalog roboczy " + roboczyDir + " nie istnieje";
             try
             {
-                var files = Directory.GetFiles(roboczyDir);
+                Directory.GetFiles(roboczyDir);
             }
             catch (Exception ex)
             {

@@ -22,33 +22,33 @@ namespace TeldaRia.Forms.Extender
 
         public MessageBoxInformation StartImport(Context context, Session session, TypImportu typImp, DokParam dpar)
         {
-            Trace.Write("SHOWOUTPUT", "Saldeo");
+            Trace.Write("SHOWOUTPUT", Common.TraceName);
             try
             {
                 eksport = new Obsluga(dpar.Oczekiwanie, session, base.Context);
                 DravevanSaldeoContext.Empty(eksport.Path);
                 string wynik = "";
-                int il = 0;
-                int ilSaldeoWypeln = 0;
-                int ilPlywajaceWLista = 0;
-                int il_epl = 0;
-                int ilFakturyDoStorno = 0;
-                int ilStornoSaldeo = 0;
-                int ilDokWinZakoDek = 0;
+                int il_dok_saldeo = 0;
+                int il_fv_saldeo = 0;
+                int il_imp_dok_FI = 0;
+                int il_sprz_fv = 0;
+                int il_imp_dok_sprz = 0;
+                int il_imp_dok_zak = 0;
+                int il_dok_han = 0;
                 string wynikDok = "";
                 string wynikWyc = "";
 
                 //import dokumentów
                 if (typImp == TypImportu.dokumenty || typImp == TypImportu.wszystko)
                 {
-                    wynikDok = eksport.ImportDokumentow(session, ref il, ref ilSaldeoWypeln, ref ilFakturyDoStorno, ref ilStornoSaldeo, dpar, "2.3", ref ilDokWinZakoDek, TypImportu.dokumenty, ref il_epl, ref ilPlywajaceWLista);
+                    wynikDok = eksport.ImportDokumentow(session, ref il_dok_saldeo, ref il_fv_saldeo, ref il_imp_dok_sprz, ref il_imp_dok_zak, dpar, "2.3", ref il_dok_han, TypImportu.dokumenty, ref il_sprz_fv, ref il_imp_dok_FI);
                     wynik += wynikDok + "\n";
                 }
 
                 //import faktur sprzedaży
                 if (typImp == TypImportu.faktury || typImp == TypImportu.wszystko)
                 {
-                    wynikDok = eksport.ImportDokumentow(session, ref il, ref ilSaldeoWypeln, ref ilFakturyDoStorno, ref ilStornoSaldeo, dpar, "2.10", ref ilDokWinZakoDek, TypImportu.faktury, ref il_epl, ref ilPlywajaceWLista);
+                    wynikDok = eksport.ImportDokumentow(session, ref il_dok_saldeo, ref il_fv_saldeo, ref il_imp_dok_sprz, ref il_imp_dok_zak, dpar, "2.10", ref il_dok_han, TypImportu.faktury, ref il_sprz_fv, ref il_imp_dok_FI);
                     wynik += wynikDok + "\n";
                 }
 

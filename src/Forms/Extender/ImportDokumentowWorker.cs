@@ -28,7 +28,6 @@ namespace TeldaRia.Forms.Extender
         {
             base.Session.Login.CheckAddinLicence(DravevanTools.Producent, DravevanTools.Nazwa, DravevanTools.enovaPublicKey, produkcja: DravevanTools.Produkcja);
 
-            Context.Empty.Clone(base.Session);
 
            
             Import mi = new Import(this.context);

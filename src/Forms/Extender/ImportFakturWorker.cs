@@ -28,7 +28,6 @@ namespace TeldaRia.Forms.Extender
         {
             Session.Login.CheckAddinLicence(DravevanTools.Producent, DravevanTools.Nazwa, DravevanTools.enovaPublicKey, DravevanTools.Produkcja, true);
 
-            Context cx = Context.Empty.Clone(Session);
 
             Import imp = new Import(context);
             DokParam dpar = new DokParam(context)

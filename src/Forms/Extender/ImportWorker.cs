@@ -31,24 +31,23 @@ namespace TeldaRia.Forms.Extender
         {
             Session.Login.CheckAddinLicence(DravevanTools.Producent, DravevanTools.Nazwa, DravevanTools.enovaPublicKey, DravevanTools.Produkcja, true);
 
-            Context cx = Context.Empty.Clone(Session);
 
             Import imp = new Import(context);
             DokParam dpar = new DokParam(context)
             {
-                Oczekiwanie = @Params.OdpowiedzSaldeo,
-                Wprowadzony = @Params.StatusWprowadzony,
-                Kod_generuje_enova = @Params.KodKontrahentaGenerowanyWGEnova,
-                Do_nr_dodatkowy = @Params.NumerZSaldeoJakoNumerDodatkowy,
-                Bez_platnosci = @Params.UsunPlatnosc,
-                Termin_platnosci = @Params.TerminPlatnosciDataDokumentu,
-                RozliczOperacjeBankowe = @Params.RozliczenieOperacjiBankowych,
-                TypDatyNaWyciagu = @Params.DataTyp,
+                Oczekiwanie = Params.OdpowiedzSaldeo,
+                Wprowadzony = Params.StatusWprowadzony,
+                Kod_generuje_enova = Params.KodKontrahentaGenerowanyWGEnova,
+                Do_nr_dodatkowy = Params.NumerZSaldeoJakoNumerDodatkowy,
+                Bez_platnosci = Params.UsunPlatnosc,
+                Termin_platnosci = Params.TerminPlatnosciDataDokumentu,
+                RozliczOperacjeBankowe = Params.RozliczenieOperacjiBankowych,
+                TypDatyNaWyciagu = Params.DataTyp,
                 ImportowacObrazyDok = Params.ImportowacObrazyDok,
-                Url = @Params.Url,
-                TerminWgUmowy = @Params.TerninPlatWgUmowy,
-                IloscDniTermPlat = @Params.IloscDniTermPlat,
-                DataEwidencjiTyp = @Params.DataEwidencjiTyp,
+                Url = Params.Url,
+                TerminWgUmowy = Params.TerninPlatWgUmowy,
+                IloscDniTermPlat = Params.IloscDniTermPlat,
+                DataEwidencjiTyp = Params.DataEwidencjiTyp,
             };
 
             try

@@ -24,7 +24,6 @@ namespace TeldaRia.Forms.Extender
         {
             base.Session.Login.CheckAddinLicence(DravevanTools.Producent, DravevanTools.Nazwa, DravevanTools.enovaPublicKey, produkcja:DravevanTools.Produkcja);
 
-            Context.Empty.Clone(base.Session);
 
             Import mi = new Import(this.context);
             TeldaRia.Classes.DokParam dokParams = new DokParam(this.context);
