@@ -37,7 +37,7 @@ namespace TeldaRia.Classes {
               vat = "NP"; // stawka vat dla vat marza
          } else {
             if (String.IsNullOrEmpty(it.RATE)) {
-                Trace.WriteLine(String.Format(@"Dokument {0} ma pozycje z nieustaloną stawką VAT. Przyjęto stawke ""-""", ((CoreModule.DokEwidencjiRow)ewidencja).Numer), Common.TraceName);
+                Trace.WriteLine(String.Format(@"Dokument {0} ma pozycje z nieustaloną stawką VAT. Przyjęto stawke ""-""", ewidencja.Numer), Common.TraceName);
                 vat = "-";
             } else {
                 vat = it.RATE;
@@ -56,7 +56,7 @@ namespace TeldaRia.Classes {
              if (wynik == null) {
                  wynik = "";
              }
-             wynik = String.Format("{0}W Enova nie ma stawki: {1}\n. Dokument {2} nie został dodany.\n", wynik, vat, ((DokEwidencji)((Soneta.EwidencjaVat.HandlowyEwidencja)ewidencja)).NumerDokumentu);
+             wynik = String.Format("{0}W Enova nie ma stawki: {1}\n. Dokument {2} nie został dodany.\n", wynik, vat, ewidencja.NumerDokumentu);
              return false;
          }
          pozycja_VAT.DefinicjaStawki = item;
@@ -283,8 +283,8 @@ namespace TeldaRia.Classes {
           } else if (symbol.ToLower().Contains("np")) {
               return core.DefStawekVat.NiePodlega;
           } else if (symbol.Equals("-")) {
-              if (((Soneta.Core.CoreModule.DefinicjaStawkiVatTable)core.DefStawekVat).WgKodu["-"] != null) {
-                  return (((Soneta.Core.CoreModule.DefinicjaStawkiVatTable)core.DefStawekVat).WgKodu["-"]);
+              if (core.DefStawekVat.WgKodu["-"] != null) {
+                  return core.DefStawekVat.WgKodu["-"];
               } else {
                   //BRUTTO
                   return core.DefStawekVat[StatusStawkiVat.Brutto, new Soneta.Types.Percent(decimal.Zero), false];
@@ -337,8 +337,7 @@ namespace TeldaRia.Classes {
            }
            Czekaj(Sek);
            if (!File.Exists((path + @"\wyc" + Company_program_id + "-response.xml"))) {
-               int s_czek = Sek * 3;
-               Czekaj(s_czek);
+               Czekaj(Sek * 3);
 
                if (!File.Exists(path + @"\wyc" + Company_program_id + "-response.xml")) {
                    if (!File.Exists(path + @"\wyslane\wyc" + Company_program_id + "-response.xml")) {
@@ -362,9 +361,8 @@ namespace TeldaRia.Classes {
                body = (zenmeRex.apiBankStatementListResponse)serializer.Deserialize(reader);
            }
 
-           zenmeRex.apiResponseStatus status = body.STATUS;
-           if (status.ToString().Equals("ERROR") && body.ERROR_MESSAGE != null) {
-               wynik_import = body.ERROR_MESSAGE.ToString();
+           if (body.STATUS == zenmeRex.apiResponseStatus.ERROR && body.ERROR_MESSAGE != null) {
+               wynik_import = body.ERROR_MESSAGE;
            }
            #region Przetwarzanie pliku wyciągów
            int przetworzone_wyciagi = 0;

@@ -35,7 +35,7 @@ namespace TeldaRia.Classes
                     {
                         var KM = KasaModule.GetInstance(session1);
                         CoreModule.GetInstance(session1);
-                        EwidencjaSP ewidenvcjaSP = null;
+                        EwidencjaSP ewidencjaSP = null;
                         var crmm = CRMModule.GetInstance(session1);
                         bool bylaZablokowana = false;
                         foreach (EwidencjaSP ewiden in KM.EwidencjeSP)
@@ -44,7 +44,7 @@ namespace TeldaRia.Classes
                             {
                                 if (!ewiden.Blokada)
                                 {
-                                    ewidenvcjaSP = ewiden;
+                                    ewidencjaSP = ewiden;
                                     bylaZablokowana = false;
                                     break;
                                 }
@@ -58,7 +58,7 @@ namespace TeldaRia.Classes
                             Trace.WriteLine(string.Format("Ewidencja bankowa rachunku: {0} jest zablokowana. Nie można dodawać do niej raportów", bs.BANK_STATEMENT_ACCOUNT_NUMBER), Common.TraceName);
                             continue;
                         }
-                        if (ewidenvcjaSP == null)
+                        if (ewidencjaSP == null)
                         {
                             Trace.WriteLine($"Brak ewidencji środków pieniężnych dla podanego numeru bankowego:\n{bs.BANK_STATEMENT_ACCOUNT_NUMBER}", Common.TraceName);
                             continue;
@@ -78,7 +78,7 @@ namespace TeldaRia.Classes
 
                             try
                             {
-                                raport = Ustal_raport(KM, ewidenvcjaSP, data_operacji, okres_wyciagu, session1, ref il_nowych_rap);
+                                raport = Ustal_raport(KM, ewidencjaSP, data_operacji, okres_wyciagu, session1, ref il_nowych_rap);
                             }
                             catch (Exception ex)
                             {
@@ -105,8 +105,7 @@ namespace TeldaRia.Classes
                                     else
                                         zaplata = new WyplataRaport(raport);
 
-                                    Row kas_zaplata = zaplata;
-                                    KM.Zaplaty.AddRow(kas_zaplata);
+                                    KM.Zaplaty.AddRow(zaplata);
 
                                     if (operacja.IS_REFUND != null)
                                         zaplata.Zwrot = operacja.IS_REFUND.Equals("true");
@@ -121,8 +120,7 @@ namespace TeldaRia.Classes
                                     else
                                         zaplata.Opis = "OperacjaBankowa";
 
-                                    string kwota = zaplata.Kwota.ToString();
-                                    var kontrakt_inny = false;
+                                    var ustalony_wg_kodu = false;
                                     //dodawanie kontrahentów z bankowych jeżeli są rozpoznane w saldeo smart
                                     try
                                     {
@@ -138,7 +136,7 @@ namespace TeldaRia.Classes
                                                     if (p != null)
                                                     {//nadpisanie kontrahenta zaplaty                                                                                                                          
 
-                                                        zaplata.Podmiot = (IPodmiotKasowy)UstalKontrahenta(operacja.SALDEOSMART_MATCHING.CONTRACTOR, crmm, ref p, ref kod);
+                                                        zaplata.Podmiot = UstalKontrahenta(operacja.SALDEOSMART_MATCHING.CONTRACTOR, crmm, ref p, ref kod);
                                                     }
                                                     else
                                                     {
@@ -146,7 +144,7 @@ namespace TeldaRia.Classes
                                                     }
 
                                                     if (p.Ustalony_wg_kod)
-                                                        kontrakt_inny = true;
+                                                        ustalony_wg_kodu = true;
                                                 }
                                                 else
                                                     zaplata.Rozliczana = false;
@@ -161,7 +159,7 @@ namespace TeldaRia.Classes
                                     {
                                         zaplata.Rozliczana = false;
                                     }
-                                    if (zaplata.Kwota.Symbol != "PLN" && ewidenvcjaSP.Waluta.Guid != Waluta.PLN)
+                                    if (zaplata.Kwota.Symbol != "PLN" && ewidencjaSP.Waluta.Guid != Waluta.PLN)
                                     {
                                         zaplata.Kurs = operacja.CURRENCY_RATE;
                                         if (zaplata.Kurs == 0)
@@ -169,13 +167,13 @@ namespace TeldaRia.Classes
                                         else
                                             zaplata.WartoscWgKursu = new Currency((zaplata.Kwota * zaplata.Kurs).Value, "PLN");
                                     }
-                                    else if (zaplata.Kwota.Symbol != "PLN" && ewidenvcjaSP.Waluta.Guid == Waluta.PLN)
+                                    else if (zaplata.Kwota.Symbol != "PLN" && ewidencjaSP.Waluta.Guid == Waluta.PLN)
                                         zaplata.KwotaRaportu = new Currency((zaplata.Kwota * operacja.CURRENCY_RATE).Value, "PLN");
 
-                                    if (zaplata.Kwota.Symbol != ewidenvcjaSP.Waluta.Symbol && zaplata.KwotaRaportu == 0m)
+                                    if (zaplata.Kwota.Symbol != ewidencjaSP.Waluta.Symbol && zaplata.KwotaRaportu == 0m)
                                         Trace.WriteLine($"Waluta operacji różna od waluty ewidencji. Uzupłełnij kurs. Operacja {operacja.BANK_OPERATION_ACCOUNT_NUMBER} na kwotę {operacja.VALUE}", Common.TraceName);
 
-                                    if (kontrakt_inny)
+                                    if (ustalony_wg_kodu)
                                     {
                                         Trace.WriteLine($"Dla operacji z dnia {zaplata.DataDokumentu} na kwotę {zaplata.Kwota}, kontrahent ustalony wg pola Kod {zaplata.Podmiot.Kod}. NIP niezgodny. Sprawdź kontrahenta. Wykonaj eksport kontrahentów!", Common.TraceName);
                                         dokpar.Wprowadzony = false;
@@ -198,7 +196,7 @@ namespace TeldaRia.Classes
                                             Trace.WriteLine($"Nie zastosowano matrycy na dokum.:{operacja.BANK_OPERATION_NUMBER} na kwotę {operacja.VALUE}. Brak symbolu matrycy", Common.TraceName);
                                         else
                                         {
-                                            string symbol = operacja.PROGRAM_PARAMETERS.ENOVA_XML_BANK_OPERATION_PROGRAM_PARAMETERS.PAYMENT_MATRIX.MATRIX_SYMBOL.ToString();
+                                            string symbol = operacja.PROGRAM_PARAMETERS.ENOVA_XML_BANK_OPERATION_PROGRAM_PARAMETERS.PAYMENT_MATRIX.MATRIX_SYMBOL;
                                             if (!string.IsNullOrEmpty(symbol))
                                             {
                                                 MatrycaZaplaty matrycaZaplaty = (MatrycaZaplaty)KsiegaModule.GetInstance(session1).Matryce.WgSymbol[symbol];
@@ -246,8 +244,7 @@ namespace TeldaRia.Classes
                                                     if (zaplata.Kwota.Equals(plat.Kwota))
                                                     {
                                                         zaplata.Podmiot = plat.Podmiot;
-                                                        Row rozliczenie = new RozliczenieSP(plat, zaplata);
-                                                        KM.RozliczeniaSP.AddRow(rozliczenie);
+                                                        KM.RozliczeniaSP.AddRow(new RozliczenieSP(plat, zaplata));
                                                     }
                                                 }
                                             }
@@ -285,11 +282,10 @@ namespace TeldaRia.Classes
         }
 
 
-        private RaportESP Ustal_raport(KasaModule KM, EwidencjaSP ewidencjaSP, Date data_elementuSM, FromTo okres_wyciaguSM, Session session1, ref int il_nowyh_rap)
+        private RaportESP Ustal_raport(KasaModule KM, EwidencjaSP ewidencjaSP, Date data_elementuSM, FromTo okres_wyciaguSM, Session session1, ref int il_nowych_rap)
         {
             //szukamy otwartego raportu w bazie
-            var tabraportyEsp = KM.RaportyESP;
-            View widok_raport_esp = tabraportyEsp.CreateView();
+            View widok_raport_esp = KM.RaportyESP.CreateView();
             widok_raport_esp.Condition &= new FieldCondition.Equal("Kasa", ewidencjaSP);
             widok_raport_esp.Condition &= !new FieldCondition.FieldBool("Zamknięty");
 
@@ -310,8 +306,7 @@ namespace TeldaRia.Classes
                 try
                 {
                     raport = new RaportESP(session1, ewidencjaSP);
-                    Row raprep = raport;
-                    KM.RaportyESP.AddRow(raprep);
+                    KM.RaportyESP.AddRow(raport);
 
 
                     //jeżeli okres wyciągu jest zamknięty - tworzenie raportu na cały okres wyciągu
@@ -341,7 +336,7 @@ namespace TeldaRia.Classes
                     
                     else
                         raport.OkresDzien = data_elementuSM;//jeżeli okres wyciagu nie jest zamknięty to utworzenie raportu esp w dniu elementu
-                    il_nowyh_rap += 1;
+                    il_nowych_rap += 1;
                     tx.CommitUI();
                 }
                 catch (Exception ex)
@@ -386,8 +381,7 @@ namespace TeldaRia.Classes
 
             if (!File.Exists(path + "\\dokumenty" + Company_program_id + "-response.xml"))
             {
-                int jeszcze = Sek * 3;
-                Czekaj(jeszcze);
+                Czekaj(Sek * 3);
                 if (!File.Exists(path + "\\dokumenty" + Company_program_id + "-response.xml"))
                 {
                     if (File.Exists(path + "\\dokumenty" + Company_program_id + ".log"))
@@ -425,10 +419,10 @@ namespace TeldaRia.Classes
 
                 }
 
-                if (dokumenty.STATUS != null && dokumenty.STATUS.ToString().Equals("ERROR"))
+                if (dokumenty.STATUS != null && dokumenty.STATUS.Equals("ERROR"))
                 {
                     if (dokumenty.ERROR_MESSAGE != null)
-                        wynik = dokumenty.ERROR_MESSAGE.ToString();
+                        wynik = dokumenty.ERROR_MESSAGE;
                     return rezultat = dokumenty.ERROR_MESSAGE.ToString();
                 }
                 il_dok_saldeo = dokumenty.DOCUMENTS.Count();
@@ -458,8 +452,8 @@ namespace TeldaRia.Classes
                     }
 
                 }
-                if (fv.STATUS != null && fv.STATUS.ToString().Equals("ERROR") && fv.ERROR_MESSAGE != null)
-                    wynik = rezultat = fv.ERROR_MESSAGE.ToString();
+                if (fv.STATUS != null && fv.STATUS.Equals("ERROR") && fv.ERROR_MESSAGE != null)
+                    wynik = rezultat = fv.ERROR_MESSAGE;
                 il_fv_saldeo = fv.INVOICES.Count();
                 if (il_fv_saldeo < 1)
                     return "Brak faktur (wystawionych w SaldeoSMART) do zaimportowania.";

@@ -132,15 +132,13 @@ namespace TeldaRia.Classes
         /// </summary>
         private string Ustal_company_program_id(Session session, CoreModule core)
         {
-            string id = "";
             // NIP
             if (string.IsNullOrEmpty(core.Config.Firma.Pieczątka.NIP))
             {
                 return "Firma ma nie uzupełniony numer NIP.";
             }
             // pobranie bazy
-            id = session.DatabaseGuid.ToString() + "_N_" + core.Config.Firma.Pieczątka.NIP;
-            return id;
+            return session.DatabaseGuid.ToString() + "_N_" + core.Config.Firma.Pieczątka.NIP;
         }
         
         /// <summary>
@@ -415,7 +413,6 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
 
                 try
                 {
-                    string host = @"127.0.0.1";
                     port = UstalPort();
                     UdpClient udpSender = new UdpClient(host, port);
                     byte[] data = System.Text.Encoding.UTF8.GetBytes(linia);
@@ -510,8 +507,7 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
             {
                 if (xelem.Value == Common.Status.OK.ToString())
                 {    // gdy status OK przerwij - odczyt zakończony sukcesem
-                    string mess = "Operacja wykonana poprawnie";
-                    return mess;
+                    return "Operacja wykonana poprawnie";
                 }
                 else
                 {
@@ -769,9 +765,6 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
             try
             {
 
-                XmlWriterSettings settings = new XmlWriterSettings();
-                settings.Encoding = System.Text.Encoding.UTF8;
-                settings.CloseOutput = true;
 
                 Create_xml(plik, Decl);
                 if (Wyslij(plik, Common.RodzajPliku.deklaracja, Company_program_id, "", zalaczniki))
@@ -802,9 +795,6 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
             try
             {
 
-                XmlWriterSettings settings = new XmlWriterSettings();
-                settings.Encoding = System.Text.Encoding.UTF8;
-                settings.CloseOutput = true;
                 Create_xml(plik, xml);
                 if (Wyslij(plik, Common.RodzajPliku.financial_balance, Company_program_id, "1.15", zalaczniki))
                 {
@@ -830,9 +820,6 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
             Przygotuj_dok_info(session, d_from, d_to, synchro);
             if (synchro.DOCUMENT_SYNCS.Count() > 0)
             {
-                XmlWriterSettings settings = new XmlWriterSettings();
-                settings.Encoding = System.Text.Encoding.UTF8;
-                settings.CloseOutput = true;
                 try
                 {
                     Create_xml(plik, synchro);
