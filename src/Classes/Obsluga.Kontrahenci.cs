@@ -178,7 +178,6 @@ namespace TeldaRia.Classes
                             //jeżeli już istnieje
                             if (k_xml.BANK_ACCOUNTS.Where(p => p.NUMBER.Contains(rach.Rachunek.Numer.PełnyNRB)).Count() == 1 &&
                                 rach.Rachunek.Numer.ToString().Length > 0
-                                && rach.Rachunek.Numer.ToString().Length > 0
                                 && k_xml.BANK_ACCOUNTS.Where(p => p.NUMBER.Contains(rach.Rachunek.Numer.PełnyNRB)).First().NUMBER.Length > 1)
                             {
                                 char numer_first = rach.Rachunek.Numer.ToString()[0];
@@ -237,8 +236,8 @@ namespace TeldaRia.Classes
 
             bool tylko_wybrani = false;
 
-            var kreciol = vw_kontrahent.FirstOrDefault();
-            if (((Kontrahent)kreciol).Features.Definitions.Contains("K_SaldeoSYNC"))
+            var pierwszy = vw_kontrahent.FirstOrDefault();
+            if (((Kontrahent)pierwszy).Features.Definitions.Contains("K_SaldeoSYNC"))
             {
                 tylko_wybrani = true;
             }
@@ -295,11 +294,6 @@ namespace TeldaRia.Classes
         }
         string obsługa_wysłania_pliku_kontrahenci(string plik_k, ROOT xml_kontrahenci)
         {
-            var xmlws_settings = new XmlWriterSettings()
-            {
-                Encoding = Encoding.UTF8,
-                CloseOutput = true
-            };
             try
             {
                 Create_xml(plik_k, xml_kontrahenci); // stworzenie pliku xml dla wysyłanych kontrahentów
@@ -339,7 +333,6 @@ namespace TeldaRia.Classes
                  */
                 using (Session sessionAddFeature = session.Login.CreateSession(false, false))
                 {
-                    CoreModule modul = CoreModule.GetInstance(sessionAddFeature);
                     CRMModule modulkrm = CRMModule.GetInstance(sessionAddFeature);
 
                     using (Soneta.Business.ITransaction t = sessionAddFeature.Logout(true))
@@ -364,14 +357,12 @@ namespace TeldaRia.Classes
                 {
                     using (Session s = session.Login.CreateSession(false, false))
                     {
-                        CoreModule mod = CoreModule.GetInstance(s);
-                        CRMModule mod2 = CRMModule.GetInstance(s);
-                        KsiegaModule mod3 = KsiegaModule.GetInstance(s);
-                        Soneta.EwidencjaVat.EwidencjaVatModule mod4 = Soneta.EwidencjaVat.EwidencjaVatModule.GetInstance(s);
+                        CoreModule core = CoreModule.GetInstance(s);
+                        CRMModule crm = CRMModule.GetInstance(s);
                         Kontrahent kontrahentrow = null;
                         using (Soneta.Business.ITransaction t = s.Logout(true))
                         {
-                            View v = mod2.Kontrahenci.CreateView();
+                            View v = crm.Kontrahenci.CreateView();
 
 
 
@@ -414,12 +405,12 @@ namespace TeldaRia.Classes
                             }
                             if (!string.IsNullOrEmpty(nipc))
                             {
-                                v = mod2.Kontrahenci.WgEuVAT[nipc].CreateView();
+                                v = crm.Kontrahenci.WgEuVAT[nipc].CreateView();
                                 v.Condition &= new FieldCondition.Equal("Blokada", false);
                                 if (v.Count == 0)
                                 {
                                     //nie znaleziono nic po nipie??? wiec szukamy po KOD
-                                    kontrahentrow = mod2.Kontrahenci.WgKodu[k.SHORT_NAME];
+                                    kontrahentrow = crm.Kontrahenci.WgKodu[k.SHORT_NAME];
                                     if (kontrahentrow != null)
                                     {
                                         if (!kontrahentrow.Kod.Equals(k.SHORT_NAME))
@@ -436,7 +427,7 @@ namespace TeldaRia.Classes
                                     //nie mamy kontrahenta nie ma po kodzie i po nipie tworzymy nowego wykorzystując parametry importu
                                     if (kontrahentrow == null)
                                     {
-                                        kontrahentrow = this.Dodaj_kontrahenta(k, mod2, mod, kod_generuje_enova);
+                                        kontrahentrow = this.Dodaj_kontrahenta(k, crm, core, kod_generuje_enova);
                                     }
                                 }
                                 else if (v.Count == 1)
@@ -481,7 +472,7 @@ namespace TeldaRia.Classes
                                 if (v.Count == 0) //jezeli nie znalazlo po kodzie to tworzy nowego uzupelniajac potrzebne dane
                                 {//nie mamy nipu i nie odnaleszono po kodzie dodajemy nowego kontrahenta z takim kodem
 
-                                    kontrahentrow = this.Dodaj_kontrahenta(k, mod2, mod, kod_generuje_enova);
+                                    kontrahentrow = this.Dodaj_kontrahenta(k, crm, core, kod_generuje_enova);
 
                                 }
                                 else if (v.Count == 1)

@@ -23,15 +23,15 @@ namespace TeldaRia.Classes
     {
         /** ----------------------------------------------------------------------------
          * Dodaj wymiary dodatkowe 
-         * @param fEATORES - cechy z api Saldeo
+         * @param features - cechy z api Saldeo
          * @param obiekt_z_cecha - dokument, kontrahent itp.
          * 
          * ------------------------------------------------------------------------------------------
         */
 
-        internal void Dodaj_cechy(List<FEATURE> fEATURES, Row obiekt_z_cecha)
+        internal void Dodaj_cechy(List<FEATURE> features, Row obiekt_z_cecha)
         {
-            foreach (FEATURE feature in fEATURES)
+            foreach (FEATURE feature in features)
             {
                 string nazwa_cechy = (string.IsNullOrEmpty(feature.NAME_MAPPING)) ? feature.NAME : feature.NAME_MAPPING;
 
@@ -52,9 +52,8 @@ namespace TeldaRia.Classes
                     {
                         if (obiekt_z_cecha.Features.Definitions[nazwa_cechy].ReferenceTable != null) // cecha słownikowa
                         {
-                            FeatureDefinition f = ((Table)BusinessModule.GetInstance(session).FeatureDefs).Rows.Cast<FeatureDefinition>().Where(df => df.Name == nazwa_cechy).First();
-                            LookupInfo lookup_Info = null;
-                            lookup_Info = (LookupInfo)f.InvokeGetListStatic(obiekt_z_cecha.Session);
+                            FeatureDefinition f = BusinessModule.GetInstance(session).FeatureDefs.Rows.Cast<FeatureDefinition>().Where(df => df.Name == nazwa_cechy).First();
+                            LookupInfo lookup_Info = (LookupInfo)f.InvokeGetListStatic(obiekt_z_cecha.Session);
                             if (f.Algorithm == FeatureAlgorithm.Filter && f.ReferenceTableItem.ToString() == "ElemSlownikow" && lookup_Info != null)
                             {
                                 // jest filter
@@ -92,7 +91,7 @@ namespace TeldaRia.Classes
                             if (obiekt_z_cecha.Features[nazwa_cechy] == null)
                             {
                                 // nie ma w ustawionym filtrze
-                                foreach (Soneta.Business.Row item in ((View)((obiekt_z_cecha.Features.Definitions[nazwa_cechy].ReferenceTable.CreateView()))))
+                                foreach (Soneta.Business.Row item in obiekt_z_cecha.Features.Definitions[nazwa_cechy].ReferenceTable.CreateView())
                                 {
                                     try
                                     {
@@ -103,7 +102,7 @@ namespace TeldaRia.Classes
                                     }
                                     catch
                                     {
-                                        if (((object)item).ToString().Equals(wartosc_cechy))
+                                        if (item.ToString().Equals(wartosc_cechy))
                                         {
                                             obiekt_z_cecha.Features[nazwa_cechy] = item; break;
                                         }
@@ -204,17 +203,17 @@ namespace TeldaRia.Classes
          */
         internal TabelaKursowa UstawTabeleKursowa(Session session)
         {
-            WalutyModule a = WalutyModule.GetInstance(session);
+            WalutyModule waluty = WalutyModule.GetInstance(session);
             // jezxeli źródło jest wyższe niż 10 wersja uzywa innej metody na odczyt 
 
             if (UstalWersje(Soneta.Tools.CoreTools.Version) > 10) // po zmianie na większą niż w Enova2018
             {
-                View view = ((Table)a.TabeleKursowe).CreateView();
+                View view = waluty.TabeleKursowe.CreateView();
                 view.Condition &= new FieldCondition.Equal("Nazwa", "NBP - kurs średni");
                 if (view.Count == 1) return (TabelaKursowa)(view.First());
                 else return null;
             }
-            return a.TabeleKursowe.NBP;
+            return waluty.TabeleKursowe.NBP;
 
         }
 
@@ -231,7 +230,7 @@ namespace TeldaRia.Classes
          * 
          */
 
-        private void Dodaj_opis_analityczny(Soneta.EwidencjaVat.HandlowyEwidencja ewidencja, KsiegaModule ks, ANALYTICAL_DESC a, decimal kurs, string waluta)
+        private void Dodaj_opis_analityczny(Soneta.EwidencjaVat.HandlowyEwidencja ewidencja, KsiegaModule ks, ANALYTICAL_DESC opis, decimal kurs, string waluta)
         {
             ElementOpisuEwidencji opis_analityczny = null;
             if (ewidencja is Soneta.EwidencjaVat.ZakupEwidencja)
@@ -243,43 +242,43 @@ namespace TeldaRia.Classes
                 opis_analityczny = new ElementOpisuEwidencji((Soneta.EwidencjaVat.SprzedazEwidencja)ewidencja);
             }
 
-            ((Table)(ks.OpisAnalityczny)).AddRow(opis_analityczny);
-            opis_analityczny.Wymiar = Ustaw_wartosc_pola(128, a.DIMENSION_MAPPING, a.DIMENSION_NAME, Common.TraceName);
+            ks.OpisAnalityczny.AddRow(opis_analityczny);
+            opis_analityczny.Wymiar = Ustaw_wartosc_pola(128, opis.DIMENSION_MAPPING, opis.DIMENSION_NAME, Common.TraceName);
 
-            opis_analityczny.Symbol = Ustaw_wartosc_pola(128, a.NETTO_ACCOUNT, a.SYMBOL, ewidencja.Opis);
-            if (!String.IsNullOrEmpty(a.NETTO))
+            opis_analityczny.Symbol = Ustaw_wartosc_pola(128, opis.NETTO_ACCOUNT, opis.SYMBOL, ewidencja.Opis);
+            if (!String.IsNullOrEmpty(opis.NETTO))
             {
                 decimal netto = 0;
-                decimal.TryParse(a.NETTO.Replace(".", ","), out netto);
+                decimal.TryParse(opis.NETTO.Replace(".", ","), out netto);
                 opis_analityczny.Kwota = new Currency(netto * kurs, "PLN");
                 opis_analityczny.KwotaDodatkowa = new Currency(netto, waluta);
             }
-            opis_analityczny.Opis = Ustaw_wartosc_pola(80, a.DESCRIPTION, a.SYMBOL, ewidencja.Opis, "brak opisu");
-            if (a.FEATURES != null && a.FEATURES.Count > 0)
+            opis_analityczny.Opis = Ustaw_wartosc_pola(80, opis.DESCRIPTION, opis.SYMBOL, ewidencja.Opis, "brak opisu");
+            if (opis.FEATURES != null && opis.FEATURES.Count > 0)
             {
-                Dodaj_cechy(a.FEATURES, opis_analityczny);
+                Dodaj_cechy(opis.FEATURES, opis_analityczny);
             }
         }
         /* dla zaplat*/
-        private void Dodaj_opis_analityczny(Soneta.Kasa.Zaplata zaplata, KsiegaModule ks, ANALYTICAL_DESC a, decimal kurs, string waluta)
+        private void Dodaj_opis_analityczny(Soneta.Kasa.Zaplata zaplata, KsiegaModule ks, ANALYTICAL_DESC opis, decimal kurs, string waluta)
         {
             ElementOpisuZrodla opis_analityczny = new ElementOpisuZrodla(zaplata);
-            ((Table)(ks.OpisAnalityczny)).AddRow(opis_analityczny);
-            opis_analityczny.Wymiar = Ustaw_wartosc_pola(128, a.DIMENSION_MAPPING, a.DIMENSION_NAME, "saldeo");
+            ks.OpisAnalityczny.AddRow(opis_analityczny);
+            opis_analityczny.Wymiar = Ustaw_wartosc_pola(128, opis.DIMENSION_MAPPING, opis.DIMENSION_NAME, "saldeo");
 
-            opis_analityczny.Symbol = Ustaw_wartosc_pola(128, a.NETTO_ACCOUNT, a.SYMBOL, zaplata.Opis);
-            if (!string.IsNullOrEmpty(a.NETTO))
+            opis_analityczny.Symbol = Ustaw_wartosc_pola(128, opis.NETTO_ACCOUNT, opis.SYMBOL, zaplata.Opis);
+            if (!string.IsNullOrEmpty(opis.NETTO))
             {
                 decimal netto = 0;
-                decimal.TryParse(a.NETTO.Replace(".", ","), out netto);
+                decimal.TryParse(opis.NETTO.Replace(".", ","), out netto);
                 if (kurs == 0) kurs = 1;
                 opis_analityczny.Kwota = new Currency(Math.Abs(netto) * kurs, "PLN");
                 opis_analityczny.KwotaDodatkowa = new Currency(netto, waluta);
             }
-            opis_analityczny.Opis = Ustaw_wartosc_pola(80, a.DESCRIPTION, a.SYMBOL, zaplata.Opis, "brak opisu"); ;
-            if (a.FEATURES != null && a.FEATURES.Count > 0)
+            opis_analityczny.Opis = Ustaw_wartosc_pola(80, opis.DESCRIPTION, opis.SYMBOL, zaplata.Opis, "brak opisu"); ;
+            if (opis.FEATURES != null && opis.FEATURES.Count > 0)
             {
-                Dodaj_cechy(a.FEATURES, opis_analityczny);
+                Dodaj_cechy(opis.FEATURES, opis_analityczny);
             }
         }
 
@@ -289,7 +288,7 @@ namespace TeldaRia.Classes
             {
                 if (!string.IsNullOrEmpty(wartosci[i]))
                 {
-                    return (wartosci[i].ToString().Length < dl) ? wartosci[i].ToString() : wartosci[i].ToString().Substring(0, dl);
+                    return (wartosci[i].Length < dl) ? wartosci[i] : wartosci[i].Substring(0, dl);
                 }
             }
             return "saldeo brak danych";
@@ -300,32 +299,31 @@ namespace TeldaRia.Classes
          * 
          */
 
-        internal Kontrahent UstalKontrahenta(CONTRACTOR_BASE cONTRACTOR_c, Soneta.CRM.CRMModule crm, ref CONTRACTOR_BASE saldeo_contractor, ref string info)
+        internal Kontrahent UstalKontrahenta(CONTRACTOR_BASE contractor, Soneta.CRM.CRMModule crm, ref CONTRACTOR_BASE saldeo_contractor, ref string info)
         {
             Soneta.Business.View view;
             Guid g;
-            if (!string.IsNullOrEmpty(cONTRACTOR_c.CONTRACTOR_PROGRAM_ID))
+            if (!string.IsNullOrEmpty(contractor.CONTRACTOR_PROGRAM_ID))
             {
 
-                view = ((Table)crm.Kontrahenci).CreateView();
+                view = crm.Kontrahenci.CreateView();
                 try
                 {
-                    g = new Guid(cONTRACTOR_c.CONTRACTOR_PROGRAM_ID); // kontrahent saldeo posiada id programu
+                    g = new Guid(contractor.CONTRACTOR_PROGRAM_ID); // kontrahent saldeo posiada id programu
                 }
                 catch
                 {
                     throw new Exception(string.Format("Kontrahent {0} prawdopodobnie zsynchronizowany jest z inną bazą księgową. Proszę skontaktować się z działem obsługi Meltevio  "
-                        , cONTRACTOR_c.FULL_NAME));
+                        , contractor.FULL_NAME));
                 }
                 view.Condition &= new FieldCondition.Equal("Guid", g);
                 return (Kontrahent)view.GetFirst();
             }
             else if (string.IsNullOrEmpty(saldeo_contractor.CONTRACTOR_PROGRAM_ID)) throw new Exception("Bład ustalenie kontahenta. Contractor_Program_id jest pusty. ");
-            string id1 = saldeo_contractor.CONTRACTOR_PROGRAM_ID; // id eksportu
-            Guid g_id_pgrogramu = new Guid(id1);
+            Guid g_id_programu = new Guid(saldeo_contractor.CONTRACTOR_PROGRAM_ID); // id eksportu
 
-            view = ((Table)crm.Kontrahenci).CreateView();
-            view.Condition &= new FieldCondition.Equal("Guid", g_id_pgrogramu);
+            view = crm.Kontrahenci.CreateView();
+            view.Condition &= new FieldCondition.Equal("Guid", g_id_programu);
             if (view.GetFirst() != null) return (Kontrahent)view.GetFirst();
             return null;
         }
@@ -337,7 +335,7 @@ namespace TeldaRia.Classes
         private Kontrahent Dodaj_kontrahenta(CONTRACTOR_BASE contraktor, Soneta.CRM.CRMModule crm, Soneta.Core.CoreModule core, bool kod_generuje_enova)
         {
             Kontrahent k = new Kontrahent();
-            ((Soneta.Business.Table)crm.Kontrahenci).AddRow(k);
+            crm.Kontrahenci.AddRow(k);
             try
             {
                 if (!kod_generuje_enova)
@@ -371,12 +369,11 @@ namespace TeldaRia.Classes
             {
                 if (contraktor.PROGRAM_PARAMETERS.FINAL != null)
                 {
-                    k.StatusPodmiotu = contraktor.PROGRAM_PARAMETERS.FINAL.ToString().Equals("TRUE") ? StatusPodmiotu.Finalny : StatusPodmiotu.PodmiotGospodarczy;
+                    k.StatusPodmiotu = contraktor.PROGRAM_PARAMETERS.FINAL.Equals("TRUE") ? StatusPodmiotu.Finalny : StatusPodmiotu.PodmiotGospodarczy;
                 }
                 if (contraktor.PROGRAM_PARAMETERS.AREA != null)
                 {
-                    string s = contraktor.PROGRAM_PARAMETERS.AREA.ToString();
-                    switch (s)
+                    switch (contraktor.PROGRAM_PARAMETERS.AREA)
                     {
                         case "EU":
                             k.RodzajPodmiotu = RodzajPodmiotu.Unijny;
@@ -430,35 +427,35 @@ namespace TeldaRia.Classes
 
         private void Podziel_vat(Pozycja_VAT pozN, Pozycja_VAT pozO)
         {
-            Decimal tmp = Decimal.Round(pozN.VAT.Value / 2, 2);
-            Decimal tmp2 = Decimal.Round(pozN.Netto.Value / 2, 2);
-            decimal m, n;
-            if (Decimal.Compare(tmp, pozN.VAT.Value - tmp) > 0)
+            Decimal polowa_vat = Decimal.Round(pozN.VAT.Value / 2, 2);
+            Decimal polowa_netto = Decimal.Round(pozN.Netto.Value / 2, 2);
+            decimal vat_O, vat_N;
+            if (Decimal.Compare(polowa_vat, pozN.VAT.Value - polowa_vat) > 0)
             {
-                m = tmp;
-                n = pozN.VAT.Value - tmp;
+                vat_O = polowa_vat;
+                vat_N = pozN.VAT.Value - polowa_vat;
             }
             else
             {
-                n = tmp;
-                m = pozN.VAT.Value - tmp;
+                vat_N = polowa_vat;
+                vat_O = pozN.VAT.Value - polowa_vat;
             }
-            decimal v, z;
-            if (Decimal.Compare(tmp2, pozN.Netto.Value - tmp2) > 0)
+            decimal netto_N, netto_O;
+            if (Decimal.Compare(polowa_netto, pozN.Netto.Value - polowa_netto) > 0)
             {
-                v = tmp2;
-                z = pozN.Netto.Value - tmp2;
+                netto_N = polowa_netto;
+                netto_O = pozN.Netto.Value - polowa_netto;
             }
             else
             {
-                z = tmp2;
-                v = pozN.Netto.Value - tmp2;
+                netto_O = polowa_netto;
+                netto_N = pozN.Netto.Value - polowa_netto;
             }
-            pozO.Netto = new Currency(z);
-            pozO.VAT = new Currency(m);
+            pozO.Netto = new Currency(netto_O);
+            pozO.VAT = new Currency(vat_O);
 
-            pozN.Netto = new Currency(v);
-            pozN.VAT = new Currency(n);
+            pozN.Netto = new Currency(netto_N);
+            pozN.VAT = new Currency(vat_N);
         }
 
     }

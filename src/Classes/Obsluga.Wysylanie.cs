@@ -50,7 +50,7 @@ namespace TeldaRia.Classes
                     {
                         Documents_Sync_info.DOCUMENT_SYNC xml_dok = new Documents_Sync_info.DOCUMENT_SYNC()
                         {
-                            SALDEO_ID = $"D{item.Features["dravevan_saldeo_id"].ToString()}",
+                            SALDEO_ID = $"D{item.Features["dravevan_saldeo_id"]}",
                             CONTRACTOR_PROGRAM_ID = ((Soneta.CRM.Kontrahent)item.Podmiot).Guid.ToString(),
                             DOCUMENT_NUMBER = item.NumerDokumentu,
                             NUMBERING_TYPE = item.Ewidencja.Definicja.Symbol
@@ -64,7 +64,7 @@ namespace TeldaRia.Classes
                             }
                             else
                             {
-                                xml_dok.DESCRIPTION = $"Nie zaksięgowany";
+                                xml_dok.DESCRIPTION = "Nie zaksięgowany";
                             }
                         }
                         else
@@ -76,12 +76,12 @@ namespace TeldaRia.Classes
                 }
                 catch(Exception)
                 {
-                    System.Diagnostics.Trace.WriteLine($"Pominięto dokument " + item.Numer.ToString() , Common.TraceName);
+                    System.Diagnostics.Trace.WriteLine("Pominięto dokument " + item.Numer.ToString() , Common.TraceName);
                 }
             }
         }
 
-        internal string Rejestry(Soneta.Business.Session sesssion, bool sprzedaz, bool zakup)
+        internal string Rejestry(Soneta.Business.Session session, bool sprzedaz, bool zakup)
         {
             Registers.ROOT xml_rejestry = new Registers.ROOT();
             string plik = path + "\\registers" +Company_program_id +  ".xml";
@@ -96,9 +96,6 @@ namespace TeldaRia.Classes
 
             if (xml_rejestry.REGISTERS.Count() > 0)
             {
-                XmlWriterSettings settings = new XmlWriterSettings();
-                settings.Encoding = Encoding.UTF8;
-                settings.CloseOutput = true;
                 try
                 {
                     Create_xml(plik, xml_rejestry);
@@ -117,7 +114,7 @@ namespace TeldaRia.Classes
                 {
                     Czekaj(Sek);
                     string zwrot = Read_log(plik, Common.RodzajPliku.registers);
-                    return $"Rejestry wysłane poprawnie.\n" + zwrot;
+                    return "Rejestry wysłane poprawnie.\n" + zwrot;
                 }
                 else
                     return "Operacja przerwana ";
@@ -329,9 +326,6 @@ namespace TeldaRia.Classes
             
             if ( (xml_analitycznice.DIMENSIONS != null) && (xml_analitycznice.DIMENSIONS.Count() > 0))
             {
-                XmlWriterSettings settings = new XmlWriterSettings();
-                settings.Encoding = Encoding.UTF8;
-                settings.CloseOutput = true;
                 try
                 {
                     Create_xml(plik, xml_analitycznice);
@@ -384,7 +378,6 @@ namespace TeldaRia.Classes
 
 
             View v = ks.CreateView();
-            v = ks.CreateView();
             v.Condition &= new Soneta.Business.FieldCondition.Equal("Okres", okres);
             v.Condition &= new Soneta.Business.FieldCondition.Equal("Grupa", "5");
             
@@ -412,9 +405,6 @@ namespace TeldaRia.Classes
             xml_analitycznice.DIMENSIONS.Add(xml_a_feature);
             if ((xml_analitycznice.DIMENSIONS != null) && (xml_analitycznice.DIMENSIONS.Count() > 0))
             {
-                XmlWriterSettings settings = new XmlWriterSettings();
-                settings.Encoding = Encoding.UTF8;
-                settings.CloseOutput = true;
                 try
                 {
                     Create_xml(plik, xml_analitycznice);
@@ -496,9 +486,6 @@ namespace TeldaRia.Classes
                 
             if (xml_categorie.CATEGORIES.Count() > 0)
             {
-                XmlWriterSettings settings = new XmlWriterSettings();
-                settings.Encoding = Encoding.UTF8;
-                settings.CloseOutput = true;
                 try
                 {
                 Create_xml(plik, xml_categorie);
@@ -516,7 +503,7 @@ namespace TeldaRia.Classes
                 {
                     Czekaj(Sek);
                     string zwrot = Read_log(plik, Common.RodzajPliku.categories);
-                    return $"Konta wysłane poprawnie" + zwrot;
+                    return "Konta wysłane poprawnie" + zwrot;
                 }
                 else
                     return "Operacja przerwana";
@@ -557,12 +544,12 @@ namespace TeldaRia.Classes
         {
             if (val == null) return null;
 
-            if (val.Length <= 255) 
+            if (val.Length <= dl) 
                 return val;
             else
             {
-                var s = val.Substring(0, 255);
-                System.Diagnostics.Trace.WriteLine($"Za długa {rodzaj}: {val}. Opis zostanie sktócony do 255 znaków: {s} ", Common.TraceName);
+                var s = val.Substring(0, dl);
+                System.Diagnostics.Trace.WriteLine($"Za długa {rodzaj}: {val}. Opis zostanie sktócony do {dl} znaków: {s} ", Common.TraceName);
                 return s;
             }
             
@@ -632,9 +619,6 @@ namespace TeldaRia.Classes
             ilosc_wysylanych = xml_towary.ARTICLES.Count;
             if (ilosc_wysylanych > 0)
             {
-                XmlWriterSettings settings = new XmlWriterSettings();
-                settings.Encoding = Encoding.UTF8;
-                settings.CloseOutput = true;
                 try
                 {
                     Create_xml(plik, xml_towary);
@@ -667,9 +651,6 @@ namespace TeldaRia.Classes
             ilosc_wysylanych = xml_klienci.CONTRACTORS.Count;
             if (ilosc_wysylanych > 0)
             {
-                XmlWriterSettings settings = new XmlWriterSettings();
-                settings.Encoding = Encoding.UTF8;
-                settings.CloseOutput = true;
                 try
                 {
                     Create_xml(plik, xml_klienci);
@@ -722,7 +703,7 @@ namespace TeldaRia.Classes
             }
             else
             {
-                string powod = $"Brak kotrahentów do wysłania.";
+                string powod = "Brak kotrahentów do wysłania.";
                 if (nie_wyslane_brak_danych > 0)
                 {
                     powod = $"Brak kotrahentów do wysłania.\nIlość kontahentów nie wysłanych z powodu braku ulicy lub miasta: {nie_wyslane_brak_danych}.";
