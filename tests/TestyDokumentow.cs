@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J5 "Import dokumentów" i J6 "Import faktur": od miejsca za sprawdzeniem licencji, Import.StartImport z DokParam jak w akcjach
+    // "Import dokumentów" i "Import faktur": od miejsca za sprawdzeniem licencji, Import.StartImport z DokParam jak w akcjach
     public class TestyDokumentow
     {
         internal const string Kontrahenci = "<CONTRACTORS>" +

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J3 "Dodaj firmę" i J4 "Synchronizacja firmy z Saldeo": od miejsca za sprawdzeniem licencji
+    // "Dodaj firmę" i "Synchronizacja firmy z Saldeo": od miejsca za sprawdzeniem licencji
     public class TestyFirmy
     {
         // krok FirmaWorker.BExecute_Click sprawdzający dane firmy

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J2 "Eksportuj kontrahentów": od miejsca za sprawdzeniem licencji, tak jak robią to oba workery
+    // "Eksportuj kontrahentów": od miejsca za sprawdzeniem licencji, tak jak robią to oba workery
     public class TestyKontrahentow
     {
         static Kontrahent Dodaj(Enova enova, string kod, string nazwa, string nip, bool blokada = false)

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J9 "Synchronizuj numery dokumentów" i J10 "Eksport rejestrów i sposobów płatności": od miejsca za sprawdzeniem licencji
+    // "Synchronizuj numery dokumentów" i "Eksport rejestrów i sposobów płatności": od miejsca za sprawdzeniem licencji
     public class TestyRejestrow
     {
         // dokument zakupu wprowadzony w enova (z cechą dravevan_saldeo_id, gdy pochodzi z Saldeo)

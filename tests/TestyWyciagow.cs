@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J7 "Import wyciągów": od miejsca za sprawdzeniem licencji, tak jak robią to oba workery
+    // "Import wyciągów": od miejsca za sprawdzeniem licencji, tak jak robią to oba workery
     public class TestyWyciagow
     {
         const string Rachunek = "PL61109010140000071219812874";
@@ -156,7 +156,7 @@ namespace Tests
             }
         }
     
-        // J8 "Import dokumentów, faktur i wyciągów": ImportBezOknaWorker.Start za CheckAddinLicence
+        // "Import dokumentów, faktur i wyciągów": ImportBezOknaWorker.Start za CheckAddinLicence
         [Fact]
         public void ImportWszystkiego_TakWysylaNowychKontrahentow()
         {
