@@ -543,13 +543,13 @@ namespace TeldaRia.Classes
         private string Przetwarzanie_dokumentow(RESPONSE dokumenty, Session session, ref int il_sprz, ref int il_zak, ref int il_han, ref int il_imp_dok_FI)
         {
 
-            string wynik = "";
+            string rezultat = "";
             if (dokpar.TowaryMaterialyDoHandlu)
             {
                 foreach (DOCUMENT dok in dokumenty.DOCUMENTS.Where(p => p.DOCUMENT_TYPE.TYPE.Equals("INVOICE_MATERIAL")))
                     il_han += Dodaj_zakup_pozycje(dok, session, ref dokumenty);
-                wynik = "Ilość zaimportowanych dokumentów zakupu towarów i materiałów: " + il_han.ToString();
-                return wynik;
+                rezultat = "Ilość zaimportowanych dokumentów zakupu towarów i materiałów: " + il_han.ToString();
+                return rezultat;
             }
 
 
@@ -581,12 +581,12 @@ namespace TeldaRia.Classes
                 }
             }
 
-            wynik = "Ilość zaimportowanych dokumentów zakupu: " + il_zak.ToString();
+            rezultat = "Ilość zaimportowanych dokumentów zakupu: " + il_zak.ToString();
 
-            wynik += "\nIlość zaimportowanych dokumentów sprzedaży: " + il_sprz.ToString();
+            rezultat += "\nIlość zaimportowanych dokumentów sprzedaży: " + il_sprz.ToString();
             if (il_imp_dok_FI > 0)
-                wynik += "\nIlość zaimportowanych Faktur importowych:" + il_imp_dok_FI.ToString();
-            return wynik;
+                rezultat += "\nIlość zaimportowanych Faktur importowych:" + il_imp_dok_FI.ToString();
+            return rezultat;
         }
     }
 }
