@@ -76,8 +76,8 @@ namespace TeldaRia.Classes
                             {
                                 if (lookup_Info != null) //istnieje lookup_Info,filtrz nie zadziałał/nie dotyczy
                                 {
-                                    View a = (View)(lookup_Info.Items.First().DataSource);
-                                    foreach (Soneta.Business.Row item in a)
+                                    View lista = (View)(lookup_Info.Items.First().DataSource);
+                                    foreach (Soneta.Business.Row item in lista)
                                     {
                                         if (item.ToString() == wartosc_cechy)
                                         {
