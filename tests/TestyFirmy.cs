@@ -1,6 +1,11 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading.Tasks;
+using Soneta.Business.UI;
 using TeldaRia.Classes;
 using TeldaRia.Forms.Extender;
 using Xunit;
@@ -56,7 +61,46 @@ namespace Tests
             var enova = new Enova("OdpowiedzSaldeo=1");
             Assert.Equal("Nazwa skrócona jest wymagana.", Assert.Throws<Exception>(() => Uzupelnij(Worker(enova, "", "jan@firma.pl"))).Message);
             Assert.Equal("Niepoprawy format adresu Email.", Assert.Throws<Exception>(() => Uzupelnij(Worker(enova, "X", "jan(at)firma"))).Message);
+            Assert.Equal("Niepoprawy format adresu Email.", Assert.Throws<Exception>(() => Uzupelnij(Worker(enova, "X", "jan@firmapl"))).Message);
             Assert.Equal("Email jest wymagany.", Assert.Throws<Exception>(() => Uzupelnij(Worker(enova, "X", ""))).Message);
+        }
+
+        // Saldeo Pulpit zapisał log, ale log jest pusty albo odpowiedź nie przyszła
+        [Fact]
+        public void OdczytLogu_PustyLogIBrakOdpowiedzi()
+        {
+            var enova = new Enova();
+            var eksport = new Obsluga(1, enova.Sesja, enova.Kontekst);
+            string plik = eksport.Path + "\\firma" + eksport.Company_program_id + ".xml";
+            string nazwa = plik.Substring(0, plik.Length - 4);
+            File.WriteAllText(nazwa + ".log", "");
+            // jak stand-in: odpowiedź także pod nazwą z '/', którą czytają czytniki XML pod Mono
+            foreach (string odpowiedz in new[] { nazwa, nazwa.Replace('\\', '/') })
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(odpowiedz + "-response.xml"));
+                File.WriteAllText(odpowiedz + "-response.xml", "<RESPONSE><STATUS>OK</STATUS></RESPONSE>");
+            }
+            Assert.Equal("Operacja wykonana poprawnie", eksport.Read_log(plik, Common.RodzajPliku.firma));
+
+            File.Delete(nazwa + "-response.xml");
+            File.WriteAllText(nazwa + ".log", "OK");
+            var odczyt = Task.Run(() => eksport.Read_log(plik, Common.RodzajPliku.firma));
+            Assert.True(odczyt.ContinueWith(t => { }).Wait(TimeSpan.FromSeconds(30)), "Read_log czeka bez końca");
+            Assert.Contains("Brak odpowiedzi z serwera", odczyt.Exception.InnerException.Message);
+            File.Delete(nazwa + ".log");
+            File.Delete(nazwa.Replace('\\', '/') + "-response.xml");
+        }
+
+        [Fact]
+        public void Synchronizacja_PulpitNieOdpowiada_Blad()
+        {
+            using (new UdpClient(new IPEndPoint(IPAddress.Loopback, 28450)))
+            {
+                var enova = new Enova();
+                var parametry = Task.Run(() => new SynchronizujFirmeParams(enova.Kontekst));
+                Assert.True(parametry.Wait(TimeSpan.FromSeconds(30)), "ustalanie portu czeka bez końca");
+                Assert.Equal((MessageBoxInformationType.Error, "Operacja przerwana"), (parametry.Result.MsgBox.Type, parametry.Result.MsgBox.Text));
+            }
         }
 
         [Fact]

@@ -274,8 +274,8 @@ namespace TeldaRia.Classes
                 {
                     UdpClient udpSender = new UdpClient(host, port);
                     byte[] data = System.Text.Encoding.UTF8.GetBytes(linia);
-                    udpSender.Send(data, data.Length);
-                    udpSender.Close();
+                    try { udpSender.Send(data, data.Length); }
+                    finally { udpSender.Close(); }
                 }
                 else
                     return false;
@@ -302,8 +302,8 @@ namespace TeldaRia.Classes
             }
             linia = @"IS_LOGGED=" + plik;
             byte[] data = System.Text.Encoding.UTF8.GetBytes(linia);
-            udpSender.Send(data, data.Length);
-            udpSender.Close();
+            try { udpSender.Send(data, data.Length); }
+            finally { udpSender.Close(); }
             
             Czekaj(1);
             if (File.Exists(plik + ".log"))
@@ -355,10 +355,11 @@ namespace TeldaRia.Classes
             int port = 0;
             if (this.port== 0)
             {
-                 
+                UdpClient udpSender = null;
                 try
                 {
-                    UdpClient udpSender = new UdpClient(host, 28450);   // wysyłanie na port 
+                    udpSender = new UdpClient(host, 28450);   // wysyłanie na port 
+                    udpSender.Client.ReceiveTimeout = Sek * 1000;   // Saldeo Pulpit może nie odpowiedzieć
                     
                     string linia = string.Format(@"SEND_ECHO={0}", Environment.UserName);
 
@@ -397,6 +398,10 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
 
                     }
                 }
+                finally
+                {
+                    if (udpSender != null) udpSender.Close();
+                }
             }
             return this.port;
         }
@@ -416,8 +421,8 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
                     port = UstalPort();
                     UdpClient udpSender = new UdpClient(host, port);
                     byte[] data = System.Text.Encoding.UTF8.GetBytes(linia);
-                    udpSender.Send(data, data.Length);
-                    udpSender.Close();
+                    try { udpSender.Send(data, data.Length); }
+                    finally { udpSender.Close(); }
                     
                 }
                 catch (Exception e)
@@ -443,7 +448,7 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
             if (System.IO.File.Exists(filename))
             {
                 StreamReader b = new StreamReader(filename);
-                if (b.ReadLine().Contains("ERROR=CONNECTION") )
+                if ((b.ReadLine() ?? "").Contains("ERROR=CONNECTION") )
                 {
                     b.Close();
                     throw new Exception("Błąd połączenia z serwerem Saldeo. Spróbuj później");
@@ -497,8 +502,11 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
                     break;
             }
 
+            int sekundy = 0;
             while (!System.IO.File.Exists(odpowiedz))
             {            
+                if (sekundy++ >= Sek * 3)
+                    throw new Exception("Brak odpowiedzi z serwera. Proszę sprawdzić \n1. Czy saldeo pulpit działa \n2. Czy jest połączenie z internetem \n3. Zwiększyć czas oczekiwania na odpowiedź");
                 Thread.Sleep(1000);
             }
             XDocument xml_odp = XDocument.Load(odpowiedz);
@@ -570,7 +578,7 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
                             }
                         }
                     }
-                    throw new Exception(string.Format(sb.ToString()));
+                    throw new Exception(sb.ToString());
                 }
             }
             throw new Exception("Wystąpił nieznany błąd");
@@ -578,8 +586,11 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
 
         private string Czytaj_odpowiedz_kontrahenci(string odpowiedz, StringBuilder sb, ROOT dane)
         {
+            int sekundy = 0;
             while (!System.IO.File.Exists(odpowiedz))
             {
+                if (sekundy++ >= Sek * 3)
+                    throw new Exception("Brak odpowiedzi z serwera. Proszę sprawdzić \n1. Czy saldeo pulpit działa \n2. Czy jest połączenie z internetem \n3. Zwiększyć czas oczekiwania na odpowiedź");
                 Thread.Sleep(1000);
             }
             XDocument xml_odp = XDocument.Load(odpowiedz);
@@ -651,7 +662,7 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
                             wynik = string.Format("Błąd przetwarzania kontrahentów w SaldeoSMART: {0}",komunikat);
                         }
 
-                        throw new Exception(string.Format(wynik));
+                        throw new Exception(wynik);
                     }
 
                     IEnumerable<XElement> mesages = xml_odp.Descendants("MESSAGE");
@@ -674,7 +685,7 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
                             }
                         }
                     }
-                    throw new Exception(string.Format(sb.ToString()));
+                    throw new Exception(sb.ToString());
                 }
 
                 IEnumerable<XElement> contrahents = xml_odp.Descendants("CONTRACTOR");
@@ -737,7 +748,7 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
 
         internal bool IsEmail(string email)
         {
-            Regex rx = new Regex(@"^[-_0-9a-zA-Z.]+@[-_0-9a-zA-Z]+.[-_0-9a-zA-Z.]+$");
+            Regex rx = new Regex(@"^[-_0-9a-zA-Z.]+@[-_0-9a-zA-Z]+\.[-_0-9a-zA-Z.]+$");
 
             return rx.IsMatch(email);
         }

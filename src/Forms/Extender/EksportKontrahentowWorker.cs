@@ -46,7 +46,7 @@ namespace TeldaRia.Forms.Extender
             }
             catch (Exception ex)
             {
-                return Obsluga.Msg("Eksport kontrahentów", ex.Message, MessageBoxInformationType.Information);
+                return Obsluga.Msg("Eksport kontrahentów", ex.Message, MessageBoxInformationType.Error);
             }
         }
 

@@ -56,7 +56,7 @@ namespace TeldaRia.Forms.Extender
 			}
 			catch (Exception ex)
 			{
-                MsgBox = TeldaRia.Classes.Obsluga.Msg("Błąd", ex.Message, MessageBoxInformationType.Information);
+                MsgBox = TeldaRia.Classes.Obsluga.Msg("Błąd", ex.Message, MessageBoxInformationType.Error);
                 return;
 			}
 
