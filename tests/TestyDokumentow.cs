@@ -125,7 +125,8 @@ namespace Tests
             {
                 string pozycje = "<DOCUMENT_ITEMS><DOCUMENT_ITEM><CODE>T1</CODE><AMOUNT>2</AMOUNT><UNIT_VALUE>10.00</UNIT_VALUE><NETTO>20.00</NETTO><RATE>23</RATE></DOCUMENT_ITEM>" +
                     "<DOCUMENT_ITEM><CODE>T2</CODE><AMOUNT>1</AMOUNT><UNIT_VALUE>5.00</UNIT_VALUE><NETTO>5.00</NETTO><RATE>8</RATE></DOCUMENT_ITEM></DOCUMENT_ITEMS>";
-                var enova = Przygotuj(pulpit, "documents.xml", "<DOCUMENTS>" + Dokument("301", "FZ/3", "INVOICE_MATERIAL", "12", "", pozycje) + "</DOCUMENTS>",
+                var enova = Przygotuj(pulpit, "documents.xml", "<DOCUMENTS>" + Dokument("301", "FZ/3", "INVOICE_MATERIAL", "12", "", pozycje) +
+                    "<DOCUMENT><DOCUMENT_ID>302</DOCUMENT_ID><NUMBER>BEZ/TYPU</NUMBER></DOCUMENT></DOCUMENTS>",
                     "TowaryMaterialyDoHandlu=true");
                 foreach (var kod in new[] { "T1", "T2" })
                     TowaryModule.GetInstance(enova.Sesja).Towary.AddRow(new Towar { Kod = kod, Nazwa = "Towar " + kod });
@@ -143,12 +144,15 @@ namespace Tests
         {
             using (var pulpit = new Pulpit())
             {
-                var enova = Przygotuj(pulpit, "documents.xml", "<DOCUMENTS>" + Dokument("401", "FZ/4", "INVOICE_COST", "12", Pozycja("10.00", "0.70", "7")) + "</DOCUMENTS>");
+                var enova = Przygotuj(pulpit, "documents.xml", "<DOCUMENTS>" + Dokument("401", "FZ/4", "INVOICE_COST", "12", Pozycja("10.00", "0.70", "7")) +
+                    Dokument("402", "FZ/5", "INVOICE_COST", "12", Pozycja("10.00", "0.00", "oo")) + "</DOCUMENTS>");
 
                 var ex = Assert.Throws<Exception>(() => Importuj(enova, TypImportu.dokumenty));
 
                 Assert.Contains("W Enova nie ma stawki: 7", ex.Message);
                 Assert.Null(Dok<ZakupEwidencja>(enova, "FZ/4"));
+                Assert.Contains("W Enova nie ma stawki: oo", ex.Message);
+                Assert.Null(Dok<ZakupEwidencja>(enova, "FZ/5"));
             }
         }
 

@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Soneta.CRM;
 using Soneta.Kasa;
@@ -66,6 +68,9 @@ namespace Tests
                 var wyplata = Assert.IsType<WyplataRaport>(Zaplaty(enova)[1]);
                 Assert.Equal((raport, new Currency(1000m), new Date(2024, 3, 4), "Wpłata od klienta"), (wplata.Raport, wplata.Kwota, wplata.DataDokumentu, wplata.Opis));
                 Assert.Equal((raport, new Currency(250.50m), new Date(2024, 3, 6)), (wyplata.Raport, wyplata.Kwota, wyplata.DataDokumentu));
+
+                // baza, której firmy nie ma na koncie: błąd Saldeo, a nie "brak wyciągów"
+                Assert.Contains("Firmy brak w Saldeo", Assert.Throws<Exception>(() => ImportBezOkna(new Enova("OdpowiedzSaldeo=1"))).Message);
             }
         }
 
@@ -79,6 +84,10 @@ namespace Tests
                 var raport = new RaportESP(enova.Sesja, Ewidencja(enova, "BANK", Rachunek));
                 kasa.RaportyESP.AddRow(raport);
                 raport.Okres = new FromTo(new Date(2024, 3, 1), new Date(2024, 3, 10));
+                // raport zamknięty w środku okresu wyciągu: operacja z jego dnia nie trafia do nowego raportu bez okresu
+                var zamkniety = new RaportESP(enova.Sesja, raport.Kasa) { Zamknięty = true };
+                kasa.RaportyESP.AddRow(zamkniety);
+                zamkniety.Okres = new FromTo(new Date(2024, 3, 15), new Date(2024, 3, 25));
                 var matryca = new MatrycaZaplaty { Symbol = "PROWIZJA" };
                 KsiegaModule.GetInstance(enova.Sesja).Matryce.AddRow(matryca);
                 KsiegaModule.GetInstance(enova.Sesja).Matryce.AddRow(new Matryca { Symbol = "KSIEGOWANIE" });
@@ -87,7 +96,8 @@ namespace Tests
                     new XElement("ANALYTICAL_DESCS", new XElement("ANALYTICAL_DESC",
                         new XElement("DIMENSION_NAME", "Koszty"), new XElement("SYMBOL", "BANK"), new XElement("NETTO", "12.00")))),
                     // matryca innego rodzaju niż matryca zapłaty: operacja nie zostaje zaimportowana ani w połowie
-                    Operacja("DEBIT", "5.00", 9, "Opłata", null, new XElement("PAYMENT_MATRIX", new XElement("MATRIX_SYMBOL", "KSIEGOWANIE")))));
+                    Operacja("DEBIT", "5.00", 9, "Opłata", null, new XElement("PAYMENT_MATRIX", new XElement("MATRIX_SYMBOL", "KSIEGOWANIE"))),
+                    Operacja("DEBIT", "7.00", 19, "Opłata")));
 
                 // ImportWyciagowWorker.Start za CheckAddinLicence: DokParam z ImportWyciagowParams
                 var parametry = new ImportWyciagowParams(enova.Kontekst);
@@ -157,6 +167,19 @@ namespace Tests
         }
     
         // "Import dokumentów, faktur i wyciągów": ImportBezOknaWorker.Start za CheckAddinLicence
+        [Fact]
+        public void ImportWszystkiego_PrzerwanyPrzyDokumentach_NicWiecejNieWysyla()
+        {
+            using (var log = new Log())
+            {
+                var enova = new Enova("OdpowiedzSaldeo=1");
+
+                Assert.Equal("Operacja przerwana", new Import(enova.Kontekst).StartImport(enova.Kontekst, enova.Sesja, TypImportu.wszystko, new DokParam(enova.Kontekst)).Text);
+
+                Assert.Single(Regex.Matches(log.ToString(), "wyszukiwaniu portów"));
+            }
+        }
+
         [Fact]
         public void ImportWszystkiego_TakWysylaNowychKontrahentow()
         {

@@ -214,7 +214,7 @@ namespace dalreFen
 		public string DESCRIPTION { get; set; }
 
 
-		private List<DIMENSION> DIMENSIONS { get; set; }
+		public List<DIMENSION> DIMENSIONS { get; set; }
 
 
 		public Program_parameters PROGRAM_PARAMETERS { get; set; }

@@ -291,8 +291,9 @@ namespace TeldaRia.Classes {
               }
           }
 
-         decimal value = -0.01m;
-         Decimal.TryParse(symbol, out value);
+         decimal value;
+         if (!Decimal.TryParse(symbol, out value))
+            value = -0.01m;
          DefinicjaStawkiVat item;
 
          if (value != -0.01m) {
@@ -362,7 +363,7 @@ namespace TeldaRia.Classes {
            }
 
            if (body.STATUS == zenmeRex.apiResponseStatus.ERROR && body.ERROR_MESSAGE != null) {
-               wynik_import = body.ERROR_MESSAGE;
+               return wynik = body.ERROR_MESSAGE;
            }
            #region Przetwarzanie pliku wyciągów
            int przetworzone_wyciagi = 0;

@@ -325,7 +325,7 @@ namespace TeldaRia.Classes
                             }
                             catch (DuplicatedRowException e2)
                             {
-                                RaportESP rep = (RaportESP)ex.Row1;
+                                RaportESP rep = (RaportESP)e2.Row1;
                                 if (rep.Zamknięty)
                                 {
                                     throw new Exception("Nie można urtworzyć raportu w dniu " + raport.Okres.ToString() + " Isnieje już raport w tym dniu " + rep.Numer?.ToString() + ". Raport jest zamknięty.", e2);
@@ -421,9 +421,8 @@ namespace TeldaRia.Classes
 
                 if (dokumenty.STATUS != null && dokumenty.STATUS.Equals("ERROR"))
                 {
-                    if (dokumenty.ERROR_MESSAGE != null)
-                        wynik = dokumenty.ERROR_MESSAGE;
-                    return rezultat = dokumenty.ERROR_MESSAGE.ToString();
+                    wynik = dokumenty.ERROR_MESSAGE ?? "Wystąpił błąd podczas wymiany danych z Saldeo Smart";
+                    return rezultat = wynik;
                 }
                 il_dok_saldeo = dokumenty.DOCUMENTS.Count();
                 if (il_dok_saldeo < 1)
@@ -452,8 +451,8 @@ namespace TeldaRia.Classes
                     }
 
                 }
-                if (fv.STATUS != null && fv.STATUS.Equals("ERROR") && fv.ERROR_MESSAGE != null)
-                    wynik = rezultat = fv.ERROR_MESSAGE;
+                if (fv.STATUS != null && fv.STATUS.Equals("ERROR"))
+                    return wynik = rezultat = fv.ERROR_MESSAGE ?? "Wystąpił błąd podczas wymiany danych z Saldeo Smart";
                 il_fv_saldeo = fv.INVOICES.Count();
                 if (il_fv_saldeo < 1)
                     return "Brak faktur (wystawionych w SaldeoSMART) do zaimportowania.";
@@ -546,7 +545,7 @@ namespace TeldaRia.Classes
             string rezultat = "";
             if (dokpar.TowaryMaterialyDoHandlu)
             {
-                foreach (DOCUMENT dok in dokumenty.DOCUMENTS.Where(p => p.DOCUMENT_TYPE.TYPE.Equals("INVOICE_MATERIAL")))
+                foreach (DOCUMENT dok in dokumenty.DOCUMENTS.Where(p => p.DOCUMENT_TYPE != null && p.DOCUMENT_TYPE.TYPE == "INVOICE_MATERIAL"))
                     il_han += Dodaj_zakup_pozycje(dok, session, ref dokumenty);
                 rezultat = "Ilość zaimportowanych dokumentów zakupu towarów i materiałów: " + il_han.ToString();
                 return rezultat;

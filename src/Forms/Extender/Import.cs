@@ -46,14 +46,14 @@ namespace TeldaRia.Forms.Extender
                 }
 
                 //import faktur sprzedaży
-                if (typImp == TypImportu.faktury || typImp == TypImportu.wszystko)
+                if ((typImp == TypImportu.faktury || typImp == TypImportu.wszystko) && !wynikDok.Equals("Operacja przerwana"))
                 {
                     wynikDok = eksport.ImportDokumentow(session, ref il_dok_saldeo, ref il_fv_saldeo, ref il_imp_dok_sprz, ref il_imp_dok_zak, dpar, "2.10", ref il_dok_han, TypImportu.faktury, ref il_sprz_fv, ref il_imp_dok_FI);
                     wynik += wynikDok + "\n";
                 }
 
                 // import wyciągów
-                if (typImp == TypImportu.wyciagi || typImp == TypImportu.wszystko)
+                if ((typImp == TypImportu.wyciagi || typImp == TypImportu.wszystko) && !wynikDok.Equals("Operacja przerwana"))
                 {
                     wynikWyc = eksport.ImportWyciagow(session, dpar, "1.11");
                     wynik += wynikWyc + "\n";
