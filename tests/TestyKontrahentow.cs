@@ -121,6 +121,7 @@ namespace Tests
                 Assert.Equal("Operacja zakończona", EksportBezOkna(enova));
 
                 Assert.Contains("1 paczka kontahentów: Operacja przerwana", log.ToString());
+                Assert.Contains("Wysłani kontrahenci 0 w paczkach: 1", log.ToString());
             }
         }
     }

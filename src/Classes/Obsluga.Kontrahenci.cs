@@ -205,7 +205,7 @@ namespace TeldaRia.Classes
             }
             catch (Exception ex)
             {
-                using (StreamWriter outputFile = new StreamWriter(path + "\\log.txt"))
+                using (StreamWriter outputFile = new StreamWriter(path + "\\log.txt", true))
                 {
                     outputFile.WriteLine("Błąd przy odczycie kontahenta o kodzie: " + k.Kod);
                     outputFile.WriteLine(System.DateTime.Now.ToString());
@@ -274,8 +274,10 @@ namespace TeldaRia.Classes
                     {
                         paczki++;
 
-                        Trace.WriteLine(String.Format("\n{0} paczka kontahentów: {1}", paczki, obsługa_wysłania_pliku_kontrahenci(plik, xml_klient)),Common.TraceName);
-                        wyslane += xml_klient.CONTRACTORS.Count;
+                        string odpowiedz = obsługa_wysłania_pliku_kontrahenci(plik, xml_klient);
+                        Trace.WriteLine(String.Format("\n{0} paczka kontahentów: {1}", paczki, odpowiedz),Common.TraceName);
+                        if (odpowiedz != "Operacja przerwana")
+                            wyslane += xml_klient.CONTRACTORS.Count;
                     }
                 }
                 catch (Exception ex)

@@ -347,7 +347,9 @@ namespace TeldaRia.Classes
             catch (Soneta.Business.DuplicatedRowException)
             {
                 MessageBox.Show(string.Format("W Enovie jest juz kontrahent o kodzie {0}.\nNie jest on zsynchronizowany z Saldeo. " +
-                    "Proszę wysłać kontrahentów następnie powtórzyć import dokumentów", Przypisz_wartosc(contraktor.SHORT_NAME, 20)), "Uwaga", MessageBoxButtons.YesNo);
+                    "Proszę wysłać kontrahentów następnie powtórzyć import dokumentów", Przypisz_wartosc(contraktor.SHORT_NAME, 20)), "Uwaga", MessageBoxButtons.OK);
+                k.Delete();
+                return null;
             }
             k.Nazwa = Przypisz_wartosc(contraktor.FULL_NAME, 240);
             k.EuVAT = Przypisz_wartosc(contraktor.VAT_NUMBER, 16);

@@ -692,7 +692,8 @@ namespace TeldaRia.Classes
                 }
                 try
                 {
-                    Wyslij(plik, Common.RodzajPliku.towary, Company_program_id, "1.14");
+                    if (!Wyslij(plik, Common.RodzajPliku.towary, Company_program_id, "1.14"))
+                        return "Operacja przerwana";
                     Czekaj(Sek);
                     zwrot = Read_log(plik, Common.RodzajPliku.towary);
                 }

@@ -61,6 +61,14 @@ namespace Soneta.Business
         public Session Session { get; set; }
         public Features Features => features ?? (features = new Features(this));
 
+        public void Delete()
+        {
+            var table = Table;
+            table.Database.Storage[table.Name].Remove(this);
+            table.Database.Storage.Record(() => { table.Database.Storage[table.Name].Add(this); Table = table; });
+            Table = null;
+        }
+
         // check run by Table.AddRow before the row is stored (may throw DuplicatedRowException)
         protected internal virtual void OnAdding() { }
         protected internal virtual void OnAdded() { }
