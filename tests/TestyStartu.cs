@@ -18,6 +18,13 @@ namespace Tests
 
             Assert.Equal("Katalog roboczy: " + Enova.KatalogRoboczy, pytanie.YesHandler());
             Assert.Equal("Operacja przerwana", pytanie.NoHandler());
+
+            // plik test.txt użytkownika zostaje w katalogu roboczym
+            string plik = Enova.KatalogRoboczy + @"\test.txt";
+            File.WriteAllText(plik, "plik użytkownika");
+            Assert.Equal("Katalog roboczy: " + Enova.KatalogRoboczy, pytanie.YesHandler());
+            Assert.Equal("plik użytkownika", File.ReadAllText(plik));
+            File.Delete(plik);
         }
 
         [Fact]

@@ -41,6 +41,7 @@ namespace TeldaRia.Forms.Extender
                 return "Katalog roboczy: " + roboczyDir + "\n" + ex.Message;
             }
             string testFilePath = roboczyDir + @"\test.txt";
+            bool utworzony = false;
             try
             {
                 if (!File.Exists(testFilePath))
@@ -49,6 +50,7 @@ namespace TeldaRia.Forms.Extender
                     {
                         // Plik utworzony
                     }
+                    utworzony = true;
                 }
             }
             catch (Exception ex)
@@ -58,7 +60,8 @@ namespace TeldaRia.Forms.Extender
 
             try
             {
-                File.Delete(testFilePath);
+                if (utworzony)
+                    File.Delete(testFilePath);
             }
             catch (Exception ex)
             {
