@@ -38,6 +38,10 @@ namespace TeldaRia.Classes
         /// </summary>
         private readonly string host = "127.0.0.1";
         /// <summary>
+        /// Komunikat, gdy Saldeo Pulpit nie przysłał odpowiedzi
+        /// </summary>
+        private const string BrakOdpowiedzi = "Brak odpowiedzi z serwera. Proszę sprawdzić \n1. Czy saldeo pulpit działa \n2. Czy jest połączenie z internetem \n3. Zwiększyć czas oczekiwania na odpowiedź";
+        /// <summary>
         /// Katalog w którym są przechowywane pliki xml związane z obsługą Saldeo
         /// </summary>
         private readonly string path;
@@ -474,7 +478,7 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
 
                 }
             }
-            throw new Exception("Brak odpowiedzi z serwera. Proszę sprawdzić \n1. Czy saldeo pulpit działa \n2. Czy jest połączenie z internetem \n3. Zwiększyć czas oczekiwania na odpowiedź");
+            throw new Exception(BrakOdpowiedzi);
 
         }
 
@@ -506,7 +510,7 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
             while (!System.IO.File.Exists(odpowiedz))
             {            
                 if (sekundy++ >= Sek * 3)
-                    throw new Exception("Brak odpowiedzi z serwera. Proszę sprawdzić \n1. Czy saldeo pulpit działa \n2. Czy jest połączenie z internetem \n3. Zwiększyć czas oczekiwania na odpowiedź");
+                    throw new Exception(BrakOdpowiedzi);
                 Thread.Sleep(1000);
             }
             XDocument xml_odp = XDocument.Load(odpowiedz);
@@ -590,7 +594,7 @@ Sprawdź czy SaldeoPulpit jest uruchomione, a użytkownik zalogowany. W przypadk
             while (!System.IO.File.Exists(odpowiedz))
             {
                 if (sekundy++ >= Sek * 3)
-                    throw new Exception("Brak odpowiedzi z serwera. Proszę sprawdzić \n1. Czy saldeo pulpit działa \n2. Czy jest połączenie z internetem \n3. Zwiększyć czas oczekiwania na odpowiedź");
+                    throw new Exception(BrakOdpowiedzi);
                 Thread.Sleep(1000);
             }
             XDocument xml_odp = XDocument.Load(odpowiedz);
